@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace _3dVectorDrawer
+{
+	public partial class App : Application
+	{
+	}
+}
