@@ -7,9 +7,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Microsoft.Win32;
 using Vector_Functions_3D;
-using CustomCommands;
 using System.Windows.Input;
-using _3dVectorDrawer.Operations;
 using System.Windows.Data;
 
 namespace _3dVectorDrawer

@@ -744,7 +744,7 @@ namespace _3dVectorDrawer
             this.draggingItself = draggingItself;
 
             // A null type matches none of these branches, so the previous drag target is kept.
-            if (theType == MenuWindow.MenuType.AllDrawingOptions)
+            if (theType == MenuWindow.MenuType.DrawingOptionsOnly)
             {
                 CurrentMouseDownTarget = this.thislblDO;
             }

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Vector_Functions_3D;
-using AutoUpdaterDotNET;
 using System.Windows.Input;
 using Microsoft.Win32;
 using System.IO;

@@ -23,6 +23,7 @@ using MessageBox = System.Windows.MessageBox;
 using Rectangle = System.Windows.Shapes.Rectangle;
 using Clipboard = System.Windows.Clipboard;
 using Vector_Functions_3D;
+using Material = Vector_Functions_3D.Material;
 
 namespace _3dVectorDrawer
 {

@@ -15,8 +15,6 @@ using System.Windows.Media;
 
 using System.Windows.Interop;
 using System.Xml.Linq;
-using Xceed.Wpf;
-using Xceed.Wpf.Toolkit;
 using Vector_Functions_3D;
 using _3dVectorDrawer.UserControls;
 using System.Runtime.CompilerServices;
@@ -26,7 +24,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 
 using System.Windows.Threading;
-using AutoUpdaterDotNET;
 // ----------------- NAMESPACE -----------------
 namespace _3dVectorDrawer
 {

@@ -8,7 +8,6 @@ using System.Windows.Media.Media3D;
 
 using Microsoft.Win32;
 using System.Xml.Serialization;
-using AutoUpdaterDotNET;
 
 namespace _3dVectorDrawer
 {

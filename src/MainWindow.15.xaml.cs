@@ -1,11 +1,9 @@
 using System;
 using System.Windows;
-using Xceed.Wpf.Toolkit;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Vector_Functions_3D;
 using System.Windows.Threading;
-using AutoUpdaterDotNET;
 using _3dVectorDrawer.Properties;
 using System.Linq;
 

@@ -18,7 +18,6 @@ using Microsoft.Win32;
 
 using _3dVectorDrawer.UserControls;
 using _3dVectorDrawer.Properties;
-using AutoUpdaterDotNET;
 using Vector_Functions_3D;
 
 namespace _3dVectorDrawer

@@ -7,10 +7,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using Microsoft.Win32;
 using Vector_Functions_3D;
-using Xceed;
-using Xceed.Wpf.Toolkit;
-using Xceed.Wpf.Toolkit.PropertyGrid;
-using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 using System.Diagnostics;
 
 namespace _3dVectorDrawer

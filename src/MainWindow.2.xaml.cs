@@ -1,7 +1,3 @@
-using AutoUpdaterDotNET;
-using matrixClasses;
-using obj2LdrNameSpace;
-using sphereObjNameSpace;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Xceed.Wpf.Toolkit;
 using Vector_Functions_3D;
 using System.Xml.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;

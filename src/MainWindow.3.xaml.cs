@@ -174,11 +174,6 @@ namespace _3dVectorDrawer
 
         #region Generate Random String For TreeView Item Unique ID
         /// <summary>
-        /// One shared instance, because Random objects created close together can get the same seed
-        /// and then produce the same IDs.
-        /// </summary>
-        static Random random = new Random();
-        /// <summary>
         /// Builds an ID of the given length from 36 uppercase letters and digits; a length of 8
         /// gives 36^8 (about 2.8e12) possible values. Collisions are unlikely but still possible,
         /// and a length of 0 returns an empty string.

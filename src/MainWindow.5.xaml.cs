@@ -122,7 +122,7 @@ namespace _3dVectorDrawer
                     foreach (PolygonRegistry item in thisW.PolygonsRegistry)
                     {
                         List<string> faces = new List<string>();
-                        for (int idx = 0; idx < item.MeshObj.geometry.faces.Count; idx++)
+                        for (int idx = 0; idx < item.MeshObj.geometry.faces.Length; idx++)
                         {
                             // Any face that is not a Face3 is treated as a Face4. A triangle gives
                             // "[0,1,2]" and a quad gives "[0,1,2,3]", and the joined list reads
@@ -325,7 +325,7 @@ namespace _3dVectorDrawer
                     foreach (LineRegistry item in thisW.LinesRegistry)
                     {
                         List<string> faces = new List<string>();
-                        for (int idx = 0; idx < item.LineObj.geometry.faces.Count; idx++)
+                        for (int idx = 0; idx < item.LineObj.geometry.faces.Length; idx++)
                         {
                             faces.Add("[" + (item.LineObj.geometry.faces[idx].GetType() != typeof(Face3) ?
                                 ((Face4)item.LineObj.geometry.faces[idx]).a.ToString() + "," + ((Face4)item.LineObj.geometry.faces[idx]).b.ToString() + "," + ((Face4)item.LineObj.geometry.faces[idx]).c.ToString() + "," + ((Face4)item.LineObj.geometry.faces[idx]).d.ToString() :
@@ -359,7 +359,7 @@ namespace _3dVectorDrawer
                     foreach (PolygonRegistry item in thisW.PolygonsRegistry)
                     {
                         List<string> faces = new List<string>();
-                        for (int idx = 0; idx < item.MeshObj.geometry.faces.Count; idx++)
+                        for (int idx = 0; idx < item.MeshObj.geometry.faces.Length; idx++)
                         {
                             // Faces use the same notation as the XML export: a Face3 gives
                             // "[a,b,c]" and anything else is read as a Face4 giving "[a,b,c,d]".

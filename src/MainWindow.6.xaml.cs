@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Xml.Serialization;
 using System.Windows.Automation.Peers;
-using AutoUpdaterDotNET;
 using System.Linq;
 using Geometry = Vector_Functions_3D.Geometry;
 

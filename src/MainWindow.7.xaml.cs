@@ -13,10 +13,7 @@ using System.Xml.Serialization;
 using Text = System.Windows.Controls.TextBox;
 using TabControl = System.Windows.Controls.TabControl;
 using Vector_Functions_3D;
-using Point = Vector_Functions_3D.Point;
 using System.Windows.Threading;
-using AutoUpdaterDotNET;
-using Xceed.Wpf.Toolkit;
 using System.Windows.Markup;
 using System.Windows.Media.TextFormatting;
 
@@ -31,14 +28,6 @@ namespace _3dVectorDrawer
         public Vector_Functions_3D.CanvasDrawer canvas_draw;
 
         private VerticalMenuTabRight thisTabControl;
-        private VerticalMenuTabLeft thisTabControl2;
-        public TabItem thisItem;
-        public TabItem thisItem2;
-        public TabItem thisItem3;
-
-        public TabItem thisItem4;
-        public TabItem thisItem5;
-        public TabItem thisItem6;
 
 
 

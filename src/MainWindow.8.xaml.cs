@@ -10,7 +10,6 @@ using Vector_Functions_3D;
 using System.Windows.Controls.Primitives;
 using Microsoft.Win32;
 using System.Windows.Interop;
-using PointD = Vector_Functions_3D.PointD;
 
 namespace _3dVectorDrawer
 {

@@ -9,10 +9,8 @@ using System.Windows.Media.Media3D;
 using System.Windows.Shapes;
 using System.Windows.Forms;
 using _3dVectorDrawer.UserControls;
-using Xceed.Wpf.Toolkit;
 using System.Drawing.Imaging;
 using System.Drawing;
-using AutoUpdaterDotNET;
 using System.ComponentModel;
 using System.Windows.Controls.Primitives;
 

@@ -9,7 +9,6 @@ namespace _3dVectorDrawer
     using NET = System.Net;
     using TPL = System.Threading.Tasks;
     using GENERIC = System.Collections.Generic;
-    using AutoUpdaterDotNET;
     using Vector_Functions_3D;
     using _3dVectorDrawer.UserControls;
     using System.Windows.Media.Media3D;
@@ -33,9 +32,6 @@ namespace _3dVectorDrawer
                           WM_MOUSEWHEEL = 0x020A,
                           WM_LBUTTONDOWN = 0x0201;
 
-        // Drawing surface.
-        public CanvasDrawer canvas_draw;
-
         // Menu grids.
         public Grid thisGrid1;
         public Grid thisGrid2;
@@ -52,26 +48,7 @@ namespace _3dVectorDrawer
         public Grid thisGrid13;
         public Grid thisGrid14;
 
-        // Menu tree views.
-        private TreeView thisTv1;
-        private TreeView thisTv2;
-        private TreeView thisTv3;
-
-        // Side menus.
-        private VerticalMenuTabRight thisTabControl;
-        private VerticalMenuTabLeft thisTabControl2;
-        public TabItem thisItem;
-        public TabItem thisItem2;
-        public TabItem thisItem3;
-        public TabItem thisItem4;
-        public TabItem thisItem5;
-        public TabItem thisItem6;
-        private Label thislblDO;
-        private Label thislblF;
-        private Label thislblC;
-
-        // 3D world and its controls.
-        public World3D thisW;
+        // 3D world controls.
         public Controls3D thisCntrls;
 
         // Drawing pointer toggles.

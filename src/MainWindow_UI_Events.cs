@@ -19,9 +19,7 @@ using Application = System.Windows.Application;
 using Button = System.Windows.Controls.Button;
 using RadioButton = System.Windows.Controls.RadioButton;
 using ColorDialog = System.Windows.Forms.ColorDialog;
-using AutoUpdaterDotNET;
 using _3dVectorDrawer.UserControls;
-using _3dVectorDrawer.WPFAnimatedGif;
 
 namespace _3dVectorDrawer
 {

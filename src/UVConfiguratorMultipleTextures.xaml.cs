@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
+using Line = System.Windows.Shapes.Line;
 using Vector_Functions_3D;
 using System.Threading.Tasks;
 using System.Threading;
