@@ -280,6 +280,8 @@ namespace _3dVectorDrawer
                     System.Windows.Application.Current.Dispatcher.BeginInvoke(
                         DispatcherPriority.Normal,
                         (System.Action)(() => {
+                            // Before New (or after Close) there is no canvas to zoom.
+                            if (canvas_draw == null) return;
                             canvas_draw._3DController.renderer.doZoom(zDelta);
                         }));
                     break;
@@ -313,6 +315,9 @@ namespace _3dVectorDrawer
                                 x = this.Left;
                                 y = this.Top;
                             }
+
+                            // Before New (or after Close) there is no canvas to draw on.
+                            if (canvas_draw == null) return;
 
                             // Screen position of the canvas origin; the cursor is compared in
                             // screen pixels, so no window offset is needed here.
