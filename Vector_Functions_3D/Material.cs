@@ -63,10 +63,13 @@ namespace Vector_Functions_3D
     /// </summary>
     public class Texture
     {
-        public BitmapImage image;
+        // The bitmaps are held untyped, so that materials with a map load where WPF does not.
+        private object imageObj, croppedObj;
+
+        public BitmapImage image { get { return (BitmapImage)imageObj; } set { imageObj = value; } }
         public int TextureId;
         public List<UV> UVApply = new List<UV>();
-        public CroppedBitmap cropped;
+        public CroppedBitmap cropped { get { return (CroppedBitmap)croppedObj; } set { croppedObj = value; } }
 
         public Texture(BitmapImage image)
         {

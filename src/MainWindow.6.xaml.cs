@@ -97,7 +97,7 @@ namespace _3dVectorDrawer
 
                     // Find returns null when no registry entry has this id, and
                     // groupToProcess.GroupsIds would then throw.
-                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                     if (thisW.LinesRegistry != null)
                     {
@@ -146,7 +146,7 @@ namespace _3dVectorDrawer
 
 
                 // now we iterate through other objects and rotate them
-                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                 if (thisW.LinesRegistry != null)
                 {
@@ -281,7 +281,7 @@ namespace _3dVectorDrawer
                 {
                     Geometry geomObj3D = new Geometry();
 
-                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                     if (thisW.LinesRegistry != null)
                     {
@@ -326,7 +326,7 @@ namespace _3dVectorDrawer
 
 
                 // now we iterate through other objects and rotate them
-                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                 if (thisW.LinesRegistry != null)
                 {
@@ -436,7 +436,7 @@ namespace _3dVectorDrawer
                 {
                     Geometry geomObj3D = new Geometry();
 
-                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                     if (thisW.LinesRegistry != null)
                     {
@@ -481,7 +481,7 @@ namespace _3dVectorDrawer
 
 
                 // now we iterate through other objects and rotate them
-                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                 if (thisW.LinesRegistry != null)
                 {

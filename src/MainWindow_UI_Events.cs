@@ -86,9 +86,9 @@ namespace _3dVectorDrawer
             {
                 string txtTextureId = ((ComboBoxItem)ComTextures.SelectedItem).Content.ToString();
                 // Matches the texture by the text shown in the selected combo box item, so the
-                // item content must equal the registry's TextureID exactly. Find returns null when
+                // item content must equal the registry's TextureId as text. Find returns null when
                 // nothing matches, and then no configurator opens.
-                TextureRegistry t = thisW.TextureRegistry.Find( (TextureRegistry t1)=> t1.TextureID == txtTextureId );
+                TextureRegistry t = thisW.TextureRegistry.Find( (TextureRegistry t1)=> t1.TextureId.ToString() == txtTextureId );
                 if (t != null)
                 {
                     UVConfigurator thisU = new UVConfigurator();
