@@ -40,10 +40,12 @@ namespace Vector_Functions_3D
 		public bool terminateRenderCalls;
 		public double radialFactor = 20.0;
 
-		// REGISTRIES: List<LineRegistry> LinesRegistry, List<PolygonRegistry> PolygonsRegistry,
-		// List<TextRegistry> TextsRegistry, List<LightRegistry> LightsRegistry,
-		// List<TextureRegistry> TextureRegistry, List<Object3DRegistry> ObjectsRegistry
-		// are added here when branch `registries` is merged.
+		public List<LineRegistry> LinesRegistry = new List<LineRegistry>();
+		public List<PolygonRegistry> PolygonsRegistry = new List<PolygonRegistry>();
+		public List<TextRegistry> TextsRegistry = new List<TextRegistry>();
+		public List<LightRegistry> LightsRegistry = new List<LightRegistry>();
+		public List<TextureRegistry> TextureRegistry = new List<TextureRegistry>();
+		public List<Object3DRegistry> ObjectsRegistry = new List<Object3DRegistry>();
 
 		public bool useWireframe;
 		public int CurrentGroup;
