@@ -96,7 +96,7 @@ namespace _3dVectorDrawer
 
                     // Find returns null when no registry entry has this id, and
                     // groupToProcess.GroupsIds would then throw.
-                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                     if (thisW.LinesRegistry != null)
                     {
@@ -145,7 +145,7 @@ namespace _3dVectorDrawer
 
 
                 // now we iterate through other objects and rotate them
-                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                 if (thisW.LinesRegistry != null)
                 {
@@ -280,7 +280,7 @@ namespace _3dVectorDrawer
                 {
                     Geometry geomObj3D = new Geometry();
 
-                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                     if (thisW.LinesRegistry != null)
                     {
@@ -325,7 +325,7 @@ namespace _3dVectorDrawer
 
 
                 // now we iterate through other objects and rotate them
-                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                 if (thisW.LinesRegistry != null)
                 {
@@ -435,7 +435,7 @@ namespace _3dVectorDrawer
                 {
                     Geometry geomObj3D = new Geometry();
 
-                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                    groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                     if (thisW.LinesRegistry != null)
                     {
@@ -480,7 +480,7 @@ namespace _3dVectorDrawer
 
 
                 // now we iterate through other objects and rotate them
-                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Obj3DId == objIdRot);
+                groupToProcess = thisW.ObjectsRegistry.Find(q => q.Object3DId == objIdRot);
 
                 if (thisW.LinesRegistry != null)
                 {
