@@ -14,7 +14,7 @@ namespace Vector_Functions_3D
 		public Renderer renderer;
 
 		// When set, the next frame puts the drawing pointer at the shown coordinates
-		// (position_ptnX, position_ptnY, position_ptnZ); the drawing modes set the axis, 0, 0, 0.
+		// (position_ptnX, position_ptnY, position_ptnZ); the drawing modes set 0, 0, 0, the centre axis.
 		public bool ResetPointerPos;
 		public int position_ptnX, position_ptnY, position_ptnZ;
 		// Set after a typed reposition, which moves the mouse onto the pointer: while the mouse
