@@ -36,10 +36,10 @@ namespace Vector_Functions_3D
             {
                 if (n < count)
                 {
-                    Vector3 offset = (n == 0) ? new Vector3() : vertices[n];
-                    corners[3 * n] = axisPosition.x - (obj.position.x + offset.x);
-                    corners[3 * n + 1] = obj.position.y + offset.y + heightCurr;
-                    corners[3 * n + 2] = axisPosition.z - (obj.position.z + offset.z);
+                    Vector3 shown = ViewMath.worldToShown(n == 0 ? obj.position : obj.position.clone().add(vertices[n]), axisPosition, heightCurr);
+                    corners[3 * n] = shown.x;
+                    corners[3 * n + 1] = shown.y;
+                    corners[3 * n + 2] = shown.z;
                 }
                 else
                 {

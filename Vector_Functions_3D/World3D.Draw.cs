@@ -333,9 +333,10 @@ namespace Vector_Functions_3D
 		private void Label(Vector3 position, IEnumerable<Vector3> vertices)
 		{
 			foreach (Vector3 v in vertices)
-				v.vcoordinate = Math.Round(Axis_master.position.x - position.x - v.x, 1) + "," +
-					Math.Round(position.y + v.y + height_curr, 1) + "," +
-					Math.Round(Axis_master.position.z - position.z - v.z, 1);
+			{
+				Vector3 shown = ViewMath.worldToShown(position.clone().add(v), Axis_master.position, height_curr);
+				v.vcoordinate = Math.Round(shown.x, 1) + "," + Math.Round(shown.y, 1) + "," + Math.Round(shown.z, 1);
+			}
 		}
 
 		private static Color Copy(Color color)

@@ -389,6 +389,7 @@ namespace _3dVectorDrawer
                                         col.a = colorPickerRgba[3];
 
                                         thisW.TextColor = col;
+                                        thisW.CurrentText = this.txtTValue.Text;
                                         thisW.DrawPointText();
 
                                         _3DVectorDrawer_Main_MouseMove();
