@@ -119,6 +119,13 @@ namespace Vector_Functions_3D
 			if (CurrentTextureId > 0)
 			{
 				TextureRegistry texture = this.TextureRegistry.Find(t => t.TextureId == CurrentTextureId);
+				// As the sides combo does: the texture's UVs are reset for TempPolySides corners,
+				// which a mode entered after the texture was picked may have changed.
+				if (texture.UvsSides != TempPolySides)
+				{
+					texture.UvsSides = TempPolySides;
+					texture.configureUVS();
+				}
 				uvs = texture.Uvs.Select(uv => uv.clone()).ToList();
 				material.map = Map(texture.ImageSource, uvs);
 			}
