@@ -1158,7 +1158,7 @@ namespace _3dVectorDrawer
                         // reads its group from there.
                         NewLine.LineObj.material.groupId = Convert.ToInt32(xref.Item2);
 
-                        TempStorage.linewidth = TempStorage1.linewidth;
+                        TempStorage1.linewidth = TempStorage.linewidth;
 
                         
                             // The registry entry is rebuilt from the finished LineObj and the
