@@ -83,6 +83,7 @@ namespace _3dVectorDrawer
 
         private void opt_close_Click(object sender, RoutedEventArgs e)
         {
+            Close();
         }
 
         private void RefreshGrid_Click(object sender, RoutedEventArgs e)
