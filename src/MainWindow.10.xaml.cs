@@ -880,9 +880,9 @@ namespace _3dVectorDrawer
                 }
 
                 thisW.radialFactor = radialFactor;
-                // The change counter starts from the number of loaded lines, polygons and lights.
-                // Texts and objects are not counted.
-                ChangesCount = thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.LightsRegistry.Count;
+                // The change counter starts from the number of loaded lines, polygons, texts and
+                // lights, as Save counts them. Objects are not counted.
+                ChangesCount = thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.TextsRegistry.Count + thisW.LightsRegistry.Count;
             }
 
         }

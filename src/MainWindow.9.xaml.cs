@@ -819,11 +819,11 @@ namespace _3dVectorDrawer
             if (canvas_draw != null)
             {
                 //check lines count
-                if (this.ChangesCount != thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.LightsRegistry.Count)
+                if (this.ChangesCount != thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.TextsRegistry.Count + thisW.LightsRegistry.Count)
                 {
                     // The new count is stored before the prompt. Closing again after choosing Yes
                     // therefore skips the prompt and clears the canvas.
-                    this.ChangesCount = thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.LightsRegistry.Count;
+                    this.ChangesCount = thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.TextsRegistry.Count + thisW.LightsRegistry.Count;
                     //changes has been done and ask if if they want to save
                     MessageBoxResult result = System.Windows.MessageBox.Show(this, "Changes have been detected. Do you want to save your changes?",
                     "Close Confirmation", System.Windows.MessageBoxButton.YesNo);
