@@ -182,6 +182,7 @@ namespace _3dVectorDrawer
                 thisCntrls = new Controls3D(thisW);
                 thisW.useAC = useAC;
                 thisW.renderer.ShowACStartPoint = ShowACStartPoint;
+                thisW.renderer.ShowLinesPolygonsCoordinates = ShowLinesPolygonsCoordinates;
                 thisW.renderer._context.CurrentCoordinatesColor = pickCoorColor.SelectedColorPropertyValue;
                 // The click handler is hooked only after the world exists, so a click never
                 // reaches a half-built world.

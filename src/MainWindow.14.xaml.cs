@@ -165,11 +165,13 @@ namespace _3dVectorDrawer
                                                 if (currentWindow.Window.ActualWidth != thisInfo1.MenuWindowWidth) { currentWindow.Window.Resize(thisInfo1.MenuWindowWidth, thisInfo1.MenuWindowHeight); }
                                                 if (oth1)
                                                 {
+                                                    currentWindow.Window.thisTv2 = thisTv2;
                                                     currentWindow.Window.Insert_FormatOptions();
                                                     currentWindow.Window.thisType = MenuWindow.MenuType.FormatOnly;
                                                 }
                                                 if (oth2)
                                                 {
+                                                    currentWindow.Window.thisTv3 = thisTv3;
                                                     currentWindow.Window.Insert_ControlsOptions();
                                                     currentWindow.Window.thisType = MenuWindow.MenuType.ControlsOnly;
                                                 }

@@ -489,6 +489,8 @@ namespace _3dVectorDrawer
                 //disable or enable auto connect vertices at start
                 thisW.useAC = useAC;
                 thisW.renderer.ShowACStartPoint = ShowACStartPoint;
+                thisW.renderer.ShowLinesPolygonsCoordinates = ShowLinesPolygonsCoordinates;
+                thisW.useWireframe = useWireframe;
                 thisW.renderer._context.CurrentCoordinatesColor = pickCoorColor.SelectedColorPropertyValue;
                 // Radial locking applies only when moveRadial is set. radialFactor is copied in
                 // either case.
@@ -834,6 +836,7 @@ namespace _3dVectorDrawer
                     }
                     else
                     {
+                        ChangesCount = 0;
                         // The handler is detached before the canvas is dropped, so the canvas no
                         // longer points back at this window.
                         canvas_draw.MouseLeftButtonDown -= canvas_draw_MouseLeftButtonDown;

@@ -876,6 +876,7 @@ namespace _3dVectorDrawer
 
 		private void opt_close_Click(object sender, RoutedEventArgs e)
 		{
+			Close();
 		}
 
 		private void Window_Main_MouseMove()
