@@ -234,13 +234,17 @@ namespace Vector_Functions_3D
         public List<Vector3> points = new List<Vector3>();
         public Object3D temp;
 
-        /// <summary>Drops any shape, then starts one of kind at point, shown in scene by temp.</summary>
+        /// <summary>
+        /// Drops any shape, then starts one of kind at point, shown in scene by temp, named
+        /// "helper" so that the line count skips it.
+        /// </summary>
         public void Start(Scene scene, Kind kind, Vector3 point, Object3D temp)
         {
             Clear(scene);
             this.kind = kind;
             points.Add(point.clone());
             temp.position = point.clone();
+            temp.name = "helper";
             this.temp = temp;
             scene.add(temp);
         }

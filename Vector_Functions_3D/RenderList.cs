@@ -27,7 +27,8 @@ namespace Vector_Functions_3D
     /// A painter's list of the scene as one camera sees it: items from far to near, clipped at
     /// the camera's near plane, with faces seen from behind left out; overlays (texts marked
     /// overlay, then the vertex coordinates) go on top in scene order. It also counts what the
-    /// scene holds: line objects, lights and the faces of the other meshes.
+    /// scene holds: line objects (less those named "helper"), lights and the faces of the other
+    /// meshes.
     /// </summary>
     public class RenderList
     {
@@ -53,7 +54,7 @@ namespace Vector_Functions_3D
             foreach (Object3D obj in scene.children)
             {
                 Mesh mesh = obj as Mesh;
-                if (obj is Line) lineCount++;
+                if (obj is Line) { if (obj.name != "helper") lineCount++; }
                 else if (mesh != null && mesh.material.name == "light") lightCount++;
                 else if (mesh != null && mesh.material.name != "text") faceCount += mesh.geometry.faces.Length;
             }

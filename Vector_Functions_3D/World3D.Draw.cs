@@ -281,6 +281,7 @@ namespace Vector_Functions_3D
 			if (ACLine == null)
 			{
 				ACLine = new Line(new Geometry(), OutlineMaterial(new Color(0xFF8C00)));
+				ACLine.name = "helper";
 				scene.add(ACLine);
 			}
 			ACLine.position = pointer.clone();

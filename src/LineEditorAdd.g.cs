@@ -566,6 +566,7 @@ namespace _3dVectorDrawer
                     break;
                 case 4:
                     this.RefreshGrid = ((RefreshButton)(target));
+                    this.RefreshGrid.Click += new System.Windows.RoutedEventHandler(this.RefreshGrid_Click);
                     break;
                 case 5:
                     this.lblRowsAdd = ((System.Windows.Controls.Label)(target));

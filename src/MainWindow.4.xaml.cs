@@ -77,7 +77,7 @@ namespace _3dVectorDrawer
                         // materials and geometries only by these strings, so they must match
                         // exactly.
                         objMat_line.uuid = RandomString(5) + "-" + RandomString(4) + "-" + RandomString(4) + "-" + RandomString(8);
-                        objMat_line.color = lineItem.LineObj.material.color.getHex();
+                        objMat_line.color = lineItem.LineObj.material.color.getHex() == 0 ? 1 : lineItem.LineObj.material.color.getHex();
                         objMat_line.opacity = 1;
                         objMat_line.wireframe = lineItem.LineObj.material.wireframe;
                         threeObj.materials.Add(objMat_line);

@@ -98,6 +98,7 @@ namespace Vector_Functions_3D.Tests
             Object3D helper = new Object3D();
             helper.add(MakeLine(new Vector3(0, 0, -1), new Vector3(0, 1, -1)));
             foreach (Object3D o in new Object3D[] { overlay, text, light, helper, MakeLine(new Vector3(0, 0, -1), new Vector3(1, 0, -1)) }) scene.add(o);
+            new ShapeInProgress().Start(scene, ShapeInProgress.Kind.POLYGON, new Vector3(0, 0, -1), MakeLine(new Vector3(), new Vector3(1, 1, 0)));
             RenderList list = Build(scene);
             Assert.Equal(new[] { overlay }, list.overlays.Select(i => i.source));
             Assert.Contains(list.items, i => i.source == text && i.kind == RenderItem.Kind.Text);
