@@ -366,12 +366,14 @@ namespace _3dVectorDrawer
                     new Tuple<string,string>("GroupId", TempGroup)
                 };
 
-                // All five fields must parse as numbers before anything else is written. The first
-                // bad field shows an error and leaves opacity, group and position unchanged.
+                // All five fields must parse as numbers, the group id as a whole number, before
+                // anything else is written. The first bad field shows an error and leaves opacity,
+                // group and position unchanged.
                 foreach (Tuple<string, string> item in ValidateArray)
                 {
                     double outValue = 0;
-                    if (!Double.TryParse(item.Item2, out outValue))
+                    int outInt = 0;
+                    if (!Double.TryParse(item.Item2, out outValue) || (item.Item1 == "GroupId" && !Int32.TryParse(item.Item2, out outInt)))
                     {
                         MessageBoxResult result2 = MessageBox.Show("The value of " + item.Item2 + " is not valid for Field " + item.Item1 + "\nPlease correct error and try it again.", "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
