@@ -177,8 +177,8 @@ namespace _3dVectorDrawer
             factorySelectButton.SetBinding(ContentControl.ContentProperty, new Binding("Selection"));
             factorySelectButton.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, new Binding("Checked"));
             // Click handlers are attached through the factory, so every generated cell button gets
-            // its own handler. The handlers find their row through the grid's selection, not
-            // through the button.
+            // its own handler. The Select and Display handlers find their row through the clicked
+            // button; the Update and Delete handlers use the grid's current item.
             factorySelectButton.AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, new RoutedEventHandler((object o, RoutedEventArgs k) => SelectBtn_Click(o, k)));
 
             FrameworkElementFactory factoryUpdateButton = new FrameworkElementFactory(typeof(System.Windows.Controls.Button));
@@ -321,10 +321,9 @@ namespace _3dVectorDrawer
                 {
                     clickedBtn.Content = "Selected";
                     //Mark the LineRegistry Item as selected.
-                    int currentIndex = LineRegistry.SelectedIndex;
-                    // The row is taken from the grid's SelectedIndex, so the button's row must
-                    // already be the selected one when the click arrives.
-                    Vector_Functions_3D.LineRegistry linereg = LineRegistry.Items[currentIndex] as Vector_Functions_3D.LineRegistry;
+                    // The row is taken from the clicked button's data context, so it does not
+                    // depend on which row is selected in the grid.
+                    Vector_Functions_3D.LineRegistry linereg = clickedBtn.DataContext as Vector_Functions_3D.LineRegistry;
                     Vector_Functions_3D.LineBasicMaterial selectedMat = linereg.LineObj.material as Vector_Functions_3D.LineBasicMaterial;
                     selectedMat.isSelected = true;
                 }
@@ -332,8 +331,7 @@ namespace _3dVectorDrawer
                 {
                     clickedBtn.Content = "Select";
                     //Mark the LineRegistry Item as not selected.
-                    int currentIndex = LineRegistry.SelectedIndex;
-                    Vector_Functions_3D.LineRegistry lineReg = LineRegistry.Items[currentIndex] as Vector_Functions_3D.LineRegistry;
+                    Vector_Functions_3D.LineRegistry lineReg = clickedBtn.DataContext as Vector_Functions_3D.LineRegistry;
                     Vector_Functions_3D.LineBasicMaterial selectedMat = lineReg.LineObj.material as Vector_Functions_3D.LineBasicMaterial;
                     selectedMat.isSelected = false;
                 }
@@ -341,8 +339,8 @@ namespace _3dVectorDrawer
                 //All done, refresh.
                 LineRegistry.CancelEdit();
                 LineRegistry.Items.Refresh();
-                // Scrolls back to the selected row, since a refresh can move the view.
-                LineRegistry.ScrollIntoView(LineRegistry.Items[LineRegistry.SelectedIndex]);
+                // Scrolls back to the clicked row, since a refresh can move the view.
+                LineRegistry.ScrollIntoView(clickedBtn.DataContext);
         }
 
         /// <summary>
@@ -546,7 +544,8 @@ namespace _3dVectorDrawer
                 foreach (Tuple<String, String> f in fieldsToValidate)
                 {
                     double number;
-                    if (!double.TryParse(f.Item2, out number))
+                    int wholeNumber;
+                    if (!double.TryParse(f.Item2, out number) || (f.Item1 == "GroupId" && !int.TryParse(f.Item2, out wholeNumber)))
                     {
                         MessageBoxResult res = MessageBox.Show("The value of " + f.Item2 + " is not valid for Field " + f.Item1 + "\nPlease correct error and try it again.", "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -615,8 +614,8 @@ namespace _3dVectorDrawer
 
                 //Retrieve and update Line-Registry Thickness
                 Vector_Functions_3D.LineBasicMaterial lineMat = record.LineObj.material as LineBasicMaterial;
-                // Thickness and group id are converted from the text again. The earlier check only
-                // proved that the text parses as a double.
+                // Thickness and group id are converted from the text again. The earlier check
+                // proved that the texts parse, the group id as a whole number.
                 lineMat.linewidth = Convert.ToDouble(Th1txt);
 
                 //Update GroupId 
@@ -641,13 +640,12 @@ namespace _3dVectorDrawer
         {
             System.Windows.Controls.Primitives.ToggleButton clickedBtn = e.Source as System.Windows.Controls.Primitives.ToggleButton;
             // Same text-driven toggle as SelectBtn_Click, using "Display" and "Displayed". It sets
-            // isDisplayed on the line's material for the selected row.
+            // isDisplayed on the line's material for the clicked row.
             if (clickedBtn.Content.ToString() == "Display")
             {
                 clickedBtn.Content = "Displayed";
                 //Mark the LineRegistry Item as Displayed.
-                int currentIndex = LineRegistry.SelectedIndex;
-                Vector_Functions_3D.LineRegistry linereg = LineRegistry.Items[currentIndex] as Vector_Functions_3D.LineRegistry;
+                Vector_Functions_3D.LineRegistry linereg = clickedBtn.DataContext as Vector_Functions_3D.LineRegistry;
                 Vector_Functions_3D.LineBasicMaterial selectedMat = linereg.LineObj.material as Vector_Functions_3D.LineBasicMaterial;
                 selectedMat.isDisplayed = true;
             }
@@ -655,15 +653,14 @@ namespace _3dVectorDrawer
             {
                 clickedBtn.Content = "Display";
                 //Mark the LineRegistry Item as not Displayed.
-                int currentIndex = LineRegistry.SelectedIndex;
-                Vector_Functions_3D.LineRegistry linereg = LineRegistry.Items[currentIndex] as Vector_Functions_3D.LineRegistry;
+                Vector_Functions_3D.LineRegistry linereg = clickedBtn.DataContext as Vector_Functions_3D.LineRegistry;
                 Vector_Functions_3D.LineBasicMaterial selectedMat = linereg.LineObj.material as Vector_Functions_3D.LineBasicMaterial;
                 selectedMat.isDisplayed = false;
             }
             // The edit is cancelled before the refresh, for the same reason as in SelectBtn_Click.
             LineRegistry.CancelEdit();
             LineRegistry.Items.Refresh();
-            LineRegistry.ScrollIntoView(LineRegistry.Items[LineRegistry.SelectedIndex]);
+            LineRegistry.ScrollIntoView(clickedBtn.DataContext);
         }
 
 #endregion
