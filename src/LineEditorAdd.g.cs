@@ -213,22 +213,20 @@ namespace _3dVectorDrawer
             if (sendingBtn.Content.ToString() == "Select")
             {
                 sendingBtn.Content = "Selected";
-                var rowIndex = LineRegistry.SelectedIndex;
-                var thisObj = LineRegistry.Items[rowIndex] as Vector_Functions_3D.LineRegistry;
+                var thisObj = sendingBtn.DataContext as Vector_Functions_3D.LineRegistry;
                 var thisOMat = thisObj.LineObj.material as Vector_Functions_3D.LineBasicMaterial;
                 thisOMat.isSelected = true;
             }
             else if (sendingBtn.Content.ToString() == "Selected")
             {
                 sendingBtn.Content = "Select";
-                var rowIndex = LineRegistry.SelectedIndex;
-                var thisObj = LineRegistry.Items[rowIndex] as Vector_Functions_3D.LineRegistry;
+                var thisObj = sendingBtn.DataContext as Vector_Functions_3D.LineRegistry;
                 var thisOMat = thisObj.LineObj.material as Vector_Functions_3D.LineBasicMaterial;
                 thisOMat.isSelected = false;
             }
             LineRegistry.CancelEdit();
             LineRegistry.Items.Refresh();
-            LineRegistry.ScrollIntoView(LineRegistry.Items[LineRegistry.SelectedIndex]);
+            LineRegistry.ScrollIntoView(sendingBtn.DataContext);
         }
 
         private void SelectBtn_Click2(object sender, System.Windows.RoutedEventArgs e)
@@ -262,7 +260,8 @@ namespace _3dVectorDrawer
 
         private void UpdateBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            Vector_Functions_3D.LineRegistry lineReg = LineRegistry.CurrentItem as Vector_Functions_3D.LineRegistry;
+            Vector_Functions_3D.LineRegistry lineReg = (sender as Button).DataContext as Vector_Functions_3D.LineRegistry;
+            LineRegistry.SelectedItem = lineReg;
             MessageBoxResult result = MessageBox.Show("Are you sure you want to Add Line Id " + lineReg.LineId + " ?", "Add Confirmation", MessageBoxButton.YesNo, MessageBoxImage.Question);
             MainWindow thisMW = this.thisMainWindow;
             if (result == MessageBoxResult.Yes)
@@ -371,7 +370,8 @@ namespace _3dVectorDrawer
                 new Tuple<string, string>("GroupId",valueGroupId) } )
                 {
                     double testVal = 0;
-                    if (double.TryParse(testString.Item2, out testVal) == false)
+                    int testInt = 0;
+                    if (double.TryParse(testString.Item2, out testVal) == false || (testString.Item1 == "GroupId" && int.TryParse(testString.Item2, out testInt) == false))
                     {
                         var messageBoxResult = MessageBox.Show("The value of " + testString.Item2 + " is not valid for Field " + testString.Item1 + "\nPlease correct error and try it again.", "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -452,22 +452,20 @@ namespace _3dVectorDrawer
             if (sendingBtn.Content.ToString() == "Display")
             {
                 sendingBtn.Content = "Displayed";
-                var rowIndex = LineRegistry.SelectedIndex;
-                var thisObj = LineRegistry.Items[rowIndex] as Vector_Functions_3D.LineRegistry;
+                var thisObj = sendingBtn.DataContext as Vector_Functions_3D.LineRegistry;
                 var thisOMat = thisObj.LineObj.material as Vector_Functions_3D.LineBasicMaterial;
                 thisOMat.isDisplayed = true;
             }
             else if (sendingBtn.Content.ToString() == "Displayed")
             {
                 sendingBtn.Content = "Display";
-                var rowIndex = LineRegistry.SelectedIndex;
-                var thisObj = LineRegistry.Items[rowIndex] as Vector_Functions_3D.LineRegistry;
+                var thisObj = sendingBtn.DataContext as Vector_Functions_3D.LineRegistry;
                 var thisOMat = thisObj.LineObj.material as Vector_Functions_3D.LineBasicMaterial;
                 thisOMat.isDisplayed = false;
             }
             LineRegistry.CancelEdit();
             LineRegistry.Items.Refresh();
-            LineRegistry.ScrollIntoView(LineRegistry.Items[LineRegistry.SelectedIndex]);
+            LineRegistry.ScrollIntoView(sendingBtn.DataContext);
         }
 
         private void opt_close_Click(object sender, System.Windows.RoutedEventArgs e)
