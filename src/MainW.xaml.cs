@@ -48,9 +48,13 @@ namespace _3dVectorDrawer
                     chkSetDrawingPointerSphere.Content = "Set Drawing Mode";
                     chkSetDrawingPointerSphere.IsChecked = false;
                     thisW.renderer.MouseAsControl = true;
-                    // The group box must hold an integer. Convert.ToInt32 throws on empty or
-                    // non-integer text.
-                    thisW.CurrentGroup = Convert.ToInt32(txtLiGroup.Text);
+                    // The group box should hold an integer. Empty or non-integer text keeps the
+                    // previous group.
+                    int grpLi;
+                    if (int.TryParse(txtLiGroup.Text, out grpLi))
+                    {
+                        thisW.CurrentGroup = grpLi;
+                    }
                     double AC2;
                     // Empty or non-numeric text keeps the previous snapping threshold instead of
                     // throwing.
@@ -147,7 +151,11 @@ namespace _3dVectorDrawer
                     chkSetDrawingPointerSphere.Content = "Set Drawing Mode";
                     chkSetDrawingPointerSphere.IsChecked = false;
                     thisW.renderer.MouseAsControl = true;
-                    thisW.CurrentGroup = Convert.ToInt32(txtEXGroup.Text);
+                    int grpEx;
+                    if (int.TryParse(txtEXGroup.Text, out grpEx))
+                    {
+                        thisW.CurrentGroup = grpEx;
+                    }
                     double AC2;
                     if (double.TryParse(txtACDisEx.Text, out AC2))
                     {
@@ -221,14 +229,14 @@ namespace _3dVectorDrawer
                     int AC3;
                     // Segment counts must parse as integers. Decimal text such as "4.5" is
                     // rejected and the previous count stays.
-                    if (int.TryParse(txtEXSW.Text, out AC3))
+                    if (int.TryParse(txtEXSW.Text, out AC3) && AC3 >= Int16.MinValue && AC3 <= Int16.MaxValue)
                     {
                         int ACSW = Convert.ToInt16(txtEXSW.Text);
                         thisW.CurrentSegmentsWidth = ACSW;
                     }
 
                     int AC4;
-                    if (int.TryParse(txtEXSH.Text, out AC4))
+                    if (int.TryParse(txtEXSH.Text, out AC4) && AC4 >= Int16.MinValue && AC4 <= Int16.MaxValue)
                     {
                         int ACSH = Convert.ToInt16(txtEXSH.Text);
                         thisW.CurrentSegmentsHeight = ACSH;
@@ -320,7 +328,11 @@ namespace _3dVectorDrawer
                     chkSetDrawingPointerSphere.Content = "Set Drawing Mode";
                     chkSetDrawingPointerSphere.IsChecked = false;
                     thisW.renderer.MouseAsControl = true;
-                    thisW.CurrentGroup = Convert.ToInt32(txtPLGroup.Text);
+                    int grpPl;
+                    if (int.TryParse(txtPLGroup.Text, out grpPl))
+                    {
+                        thisW.CurrentGroup = grpPl;
+                    }
                     double AC2;
                     if (double.TryParse(txtACDisPl.Text, out AC2))
                     {
@@ -368,14 +380,14 @@ namespace _3dVectorDrawer
                     }
 
                     int AC4;
-                    if (int.TryParse(txtPLSW.Text, out AC4))
+                    if (int.TryParse(txtPLSW.Text, out AC4) && AC4 >= Int16.MinValue && AC4 <= Int16.MaxValue)
                     {
                         int ACSW = Convert.ToInt16(txtPLSW.Text);
                         thisW.CurrentSegmentsPlaneWidth = ACSW;
                     }
 
                     int AC5;
-                    if (int.TryParse(txtPLSH.Text, out AC5))
+                    if (int.TryParse(txtPLSH.Text, out AC5) && AC5 >= Int16.MinValue && AC5 <= Int16.MaxValue)
                     {
                         int ACH = Convert.ToInt16(txtPLSH.Text);
                         thisW.CurrentSegmentsPlaneHeight = ACH;
@@ -465,7 +477,11 @@ namespace _3dVectorDrawer
                     chkSetDrawingPointerExtruder.Content = "Set Drawing Mode";
                     chkSetDrawingPointerExtruder.IsChecked = false;
                     thisW.renderer.MouseAsControl = true;
-                    thisW.CurrentGroup = Convert.ToInt32(txtSPGroup.Text);
+                    int grpSp;
+                    if (int.TryParse(txtSPGroup.Text, out grpSp))
+                    {
+                        thisW.CurrentGroup = grpSp;
+                    }
                     double AC2;
                     if (double.TryParse(txtACDisSp.Text, out AC2))
                     {
@@ -504,14 +520,14 @@ namespace _3dVectorDrawer
                             }
                     }
                     int AC4;
-                    if (int.TryParse(txtSPSW.Text, out AC4))
+                    if (int.TryParse(txtSPSW.Text, out AC4) && AC4 >= Int16.MinValue && AC4 <= Int16.MaxValue)
                     {
                         int ACSW = Convert.ToInt16(txtSPSW.Text);
                         thisW.CurrentSegmentsSphereWidth = ACSW;
                     }
 
                     int AC5;
-                    if (int.TryParse(txtSPSH.Text, out AC5))
+                    if (int.TryParse(txtSPSH.Text, out AC5) && AC5 >= Int16.MinValue && AC5 <= Int16.MaxValue)
                     {
                         int ACH = Convert.ToInt16(txtSPSH.Text);
                         thisW.CurrentSegmentsSphereHeight = ACH;
