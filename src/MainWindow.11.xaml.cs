@@ -32,10 +32,6 @@ namespace _3dVectorDrawer
                 // An empty CurrentFile means the session has never been given a file name.
                 if (CurrentFile != "")
                 {
-                    // Opening the writer before the document is built replaces the previous
-                    // contents of CurrentFile for this save.
-                    StreamWriter file = new StreamWriter(CurrentFile);
-
                     // Create a new xml document.
                     XmlDocument doc = new XmlDocument();
                     // Canvas-wide settings are stored as attributes of this root element, not as
@@ -443,10 +439,14 @@ namespace _3dVectorDrawer
                     }
                     nodeMain.AppendChild(objsInfo);
 
-                    // Save it to file.
-                    file.Write(doc.InnerXml);
-                    // Closing the writer flushes the XML text to disk and releases the file.
-                    file.Close();
+                    // Save it to file. Opening the writer once the document is built replaces the
+                    // previous contents of CurrentFile for this save.
+                    using (StreamWriter file = new StreamWriter(CurrentFile))
+                    {
+                        file.Write(doc.InnerXml);
+                        // Closing the writer flushes the XML text to disk and releases the file.
+                        file.Close();
+                    }
                     // ChangesCount is reset to the number of lines, polygons, texts and lights
                     // just saved. Textures and objects are not included in this count.
                     ChangesCount = (thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.TextsRegistry.Count + thisW.LightsRegistry.Count);
