@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -83,18 +84,17 @@ namespace _3dVectorDrawer
                 // throws an InvalidCastException here. Each channel is scaled from 0..255 to 0..1,
                 // so for example R=255 is written as 1 and R=51 as 0.2, in R,G,B,A order.
                 double[] bkgclrs = new double[] { ((SolidColorBrush) this.canvas_draw.Background).Color.R / 255.0, ((SolidColorBrush)this.canvas_draw.Background).Color.G / 255.0, ((SolidColorBrush)this.canvas_draw.Background).Color.B / 255.0, ((SolidColorBrush)this.canvas_draw.Background).Color.A / 255.0 };
-                // The numbers are joined through string concatenation, which uses the current
-                // culture. Under a comma decimal separator, a value such as 0.2 becomes "0,2" and
-                // breaks the comma-separated list. The same applies to every numeric list in this
-                // file.
-                backgroundColor.Value = bkgclrs[0] + "," + bkgclrs[1] + "," + bkgclrs[2] + "," + bkgclrs[3];
+                // The numbers are joined with invariant formatting, so a value such as 0.2 is
+                // always written as "0.2" and the comma-separated list stays intact. The same
+                // applies to every numeric list in this file.
+                backgroundColor.Value = InvariantList(bkgclrs[0], bkgclrs[1], bkgclrs[2], bkgclrs[3]);
                 mainNode.Attributes.Append(backgroundColor);
 
                 XmlAttribute axisColor = xmlDoc.CreateAttribute("axisColor");
                 // The axis color is stored with the same 0..1 scaling and R,G,B,A order as the
                 // background.
                 double[] axclrs = new double[] { thisW.m_axis_color.R / 255.0, thisW.m_axis_color.G / 255.0, thisW.m_axis_color.B / 255.0, thisW.m_axis_color.A / 255.0 };
-                axisColor.Value = axclrs[0] + "," + axclrs[1] + "," + axclrs[2] + "," + axclrs[3];
+                axisColor.Value = InvariantList(axclrs[0], axclrs[1], axclrs[2], axclrs[3]);
                 mainNode.Attributes.Append(axisColor);
 
                 XmlAttribute isFullscreen = xmlDoc.CreateAttribute("fullscreen");
@@ -123,7 +123,7 @@ namespace _3dVectorDrawer
                     lineNode.Attributes.Append(lineId);
 
                     XmlAttribute lineAxis = xmlDoc.CreateAttribute("axis");
-                    lineAxis.Value = lR.axis.x + "," + lR.axis.y + "," + lR.axis.z;
+                    lineAxis.Value = InvariantList(lR.axis.x, lR.axis.y, lR.axis.z);
                     lineNode.Attributes.Append(lineAxis);
 
                     XmlAttribute lineHeight = xmlDoc.CreateAttribute("height");
@@ -133,13 +133,13 @@ namespace _3dVectorDrawer
                     XmlAttribute linex1y1z1 = xmlDoc.CreateAttribute("x1y1z1x2y2z2");
                     // These are the two endpoints of the line, laid out as x1,y1,z1,x2,y2,z2,
                     // which gives six numbers in total.
-                    linex1y1z1.Value = lR.PosX1 + "," + lR.PosY1 + "," + lR.PosZ1 + "," + lR.PosX2 + "," + lR.PosY2 + "," + lR.PosZ2;
+                    linex1y1z1.Value = InvariantList(lR.PosX1, lR.PosY1, lR.PosZ1, lR.PosX2, lR.PosY2, lR.PosZ2);
                     lineNode.Attributes.Append(linex1y1z1);
 
                     XmlNode geometryNode = xmlDoc.CreateElement("geometry");
 
                     XmlAttribute geometryPosition = xmlDoc.CreateAttribute("position");
-                    geometryPosition.Value = lR.LineObj.position.x + "," + lR.LineObj.position.y + "," + lR.LineObj.position.z;
+                    geometryPosition.Value = InvariantList(lR.LineObj.position.x, lR.LineObj.position.y, lR.LineObj.position.z);
                     geometryNode.Attributes.Append(geometryPosition);
 
                     XmlNode VerticesNode = xmlDoc.CreateElement("vertices");
@@ -149,7 +149,7 @@ namespace _3dVectorDrawer
                         XmlNode vertexNode = xmlDoc.CreateElement("vertex");
 
                         XmlAttribute vertexCoordinates = xmlDoc.CreateAttribute("coordinates");
-                        vertexCoordinates.Value = vert.x + "," + vert.y + "," + vert.z;
+                        vertexCoordinates.Value = InvariantList(vert.x, vert.y, vert.z);
                         vertexNode.Attributes.Append(vertexCoordinates);
 
                         VerticesNode.AppendChild(vertexNode);
@@ -198,7 +198,7 @@ namespace _3dVectorDrawer
                     XmlNode materialNode = xmlDoc.CreateElement("material");
 
                     XmlAttribute materialColor = xmlDoc.CreateAttribute("color");
-                    materialColor.Value = lR.LineObj.material.color.r + "," + lR.LineObj.material.color.g + "," + lR.LineObj.material.color.b + "," + lR.LineObj.material.color.a;
+                    materialColor.Value = InvariantList(lR.LineObj.material.color.r, lR.LineObj.material.color.g, lR.LineObj.material.color.b, lR.LineObj.material.color.a);
                     materialNode.Attributes.Append(materialColor);
 
                     XmlAttribute materialThickness = xmlDoc.CreateAttribute("thickness");
@@ -235,7 +235,7 @@ namespace _3dVectorDrawer
                     polygonNode.Attributes.Append(polygonId);
 
                     XmlAttribute polygonAxis = xmlDoc.CreateAttribute("axis");
-                    polygonAxis.Value = pR.axis.x + "," + pR.axis.y + "," + pR.axis.z;
+                    polygonAxis.Value = InvariantList(pR.axis.x, pR.axis.y, pR.axis.z);
                     polygonNode.Attributes.Append(polygonAxis);
 
                     XmlAttribute polygonHeight = xmlDoc.CreateAttribute("height");
@@ -244,13 +244,13 @@ namespace _3dVectorDrawer
 
                     XmlAttribute polygonx1y1z1 = xmlDoc.CreateAttribute("x1y1z1x2y2z2x3y3z3x4y4z4");
                     // The four corners are written in order, twelve numbers in all.
-                    polygonx1y1z1.Value = pR.PosX1 + "," + pR.PosY1 + "," + pR.PosZ1 + "," + pR.PosX2 + "," + pR.PosY2 + "," + pR.PosZ2 + "," + pR.PosX3 + "," + pR.PosY3 + "," + pR.PosZ3 + "," + pR.PosX4 + "," + pR.PosY4 + "," + pR.PosZ4;
+                    polygonx1y1z1.Value = InvariantList(pR.PosX1, pR.PosY1, pR.PosZ1, pR.PosX2, pR.PosY2, pR.PosZ2, pR.PosX3, pR.PosY3, pR.PosZ3, pR.PosX4, pR.PosY4, pR.PosZ4);
                     polygonNode.Attributes.Append(polygonx1y1z1);
                     
                     XmlNode geometryNode = xmlDoc.CreateElement("geometry");
 
                     XmlAttribute geometryPosition = xmlDoc.CreateAttribute("position");
-                    geometryPosition.Value = pR.MeshObj.position.x + "," + pR.MeshObj.position.y + "," + pR.MeshObj.position.z;
+                    geometryPosition.Value = InvariantList(pR.MeshObj.position.x, pR.MeshObj.position.y, pR.MeshObj.position.z);
                     geometryNode.Attributes.Append(geometryPosition);
 
                     XmlAttribute geometryFace = xmlDoc.CreateAttribute("faceType");
@@ -264,7 +264,7 @@ namespace _3dVectorDrawer
                         XmlNode vertexNode = xmlDoc.CreateElement("vertex");
 
                         XmlAttribute vertexCoordinates = xmlDoc.CreateAttribute("coordinates");
-                        vertexCoordinates.Value = vert.x + "," + vert.y + "," + vert.z;
+                        vertexCoordinates.Value = InvariantList(vert.x, vert.y, vert.z);
                         vertexNode.Attributes.Append(vertexCoordinates);
 
                         VerticesNode.AppendChild(vertexNode);
@@ -303,7 +303,7 @@ namespace _3dVectorDrawer
                             XmlNode uvNode = xmlDoc.CreateElement("uv");
 
                             XmlAttribute uvPoints = xmlDoc.CreateAttribute("points");
-                            uvPoints.Value = ix + "~" + ((UV)_uv).u + "," + ((UV)_uv).v;
+                            uvPoints.Value = ix + "~" + InvariantList(((UV)_uv).u, ((UV)_uv).v);
                             uvNode.Attributes.Append(uvPoints);
 
                             uvsGNode.AppendChild(uvNode);
@@ -319,7 +319,7 @@ namespace _3dVectorDrawer
                     XmlNode materialNode = xmlDoc.CreateElement("material");
 
                     XmlAttribute materialColor = xmlDoc.CreateAttribute("color");
-                    materialColor.Value = pR.MeshObj.material.color.r + "," + pR.MeshObj.material.color.g + "," + pR.MeshObj.material.color.b + "," + pR.MeshObj.material.color.a;
+                    materialColor.Value = InvariantList(pR.MeshObj.material.color.r, pR.MeshObj.material.color.g, pR.MeshObj.material.color.b, pR.MeshObj.material.color.a);
                     materialNode.Attributes.Append(materialColor);
 
                     XmlAttribute materialOpacity = xmlDoc.CreateAttribute("opacity");
@@ -344,7 +344,7 @@ namespace _3dVectorDrawer
                     // written as an empty string rather than left out.
                     materialUVApply.Value =
                         pR.MeshObj.material.map != null ?
-                        String.Join("~", pR.MeshObj.material.map.UVApply.Select(l => l.u+","+l.v)) :
+                        String.Join("~", pR.MeshObj.material.map.UVApply.Select(l => InvariantList(l.u, l.v))) :
                         "";
                     materialNode.Attributes.Append(materialUVApply);
 
@@ -371,7 +371,7 @@ namespace _3dVectorDrawer
                     textNode.Attributes.Append(textId);
 
                     XmlAttribute textAxis = xmlDoc.CreateAttribute("axis");
-                    textAxis.Value = tR.axis.x + "," + tR.axis.y + "," + tR.axis.z;
+                    textAxis.Value = InvariantList(tR.axis.x, tR.axis.y, tR.axis.z);
                     textNode.Attributes.Append(textAxis);
 
                     XmlAttribute textHeight = xmlDoc.CreateAttribute("height");
@@ -379,13 +379,13 @@ namespace _3dVectorDrawer
                     textNode.Attributes.Append(textHeight);
 
                     XmlAttribute textx1y1z1 = xmlDoc.CreateAttribute("x1y1z1");
-                    textx1y1z1.Value = tR.PosX1 + "," + tR.PosY1 + "," + tR.PosZ1;
+                    textx1y1z1.Value = InvariantList(tR.PosX1, tR.PosY1, tR.PosZ1);
                     textNode.Attributes.Append(textx1y1z1);
 
                     XmlNode geometryNode = xmlDoc.CreateElement("geometry");
 
                     XmlAttribute geometryPosition = xmlDoc.CreateAttribute("position");
-                    geometryPosition.Value = tR.MeshObj.position.x + "," + tR.MeshObj.position.y + "," + tR.MeshObj.position.z;
+                    geometryPosition.Value = InvariantList(tR.MeshObj.position.x, tR.MeshObj.position.y, tR.MeshObj.position.z);
                     geometryNode.Attributes.Append(geometryPosition);
 
                     textNode.AppendChild(geometryNode);
@@ -393,7 +393,7 @@ namespace _3dVectorDrawer
                     XmlNode materialNode = xmlDoc.CreateElement("material");
 
                     XmlAttribute materialColor = xmlDoc.CreateAttribute("color");
-                    materialColor.Value = tR.MeshObj.material.color.r + "," + tR.MeshObj.material.color.g + "," + tR.MeshObj.material.color.b + "," + tR.MeshObj.material.color.a;
+                    materialColor.Value = InvariantList(tR.MeshObj.material.color.r, tR.MeshObj.material.color.g, tR.MeshObj.material.color.b, tR.MeshObj.material.color.a);
                     materialNode.Attributes.Append(materialColor);
 
                     XmlAttribute materialFontsize = xmlDoc.CreateAttribute("textSize");
@@ -437,7 +437,7 @@ namespace _3dVectorDrawer
                     lightNode.Attributes.Append(lightId);
 
                     XmlAttribute lightAxis = xmlDoc.CreateAttribute("axis");
-                    lightAxis.Value = lR.axis.x + "," + lR.axis.y + "," + lR.axis.z;
+                    lightAxis.Value = InvariantList(lR.axis.x, lR.axis.y, lR.axis.z);
                     lightNode.Attributes.Append(lightAxis);
 
                     XmlAttribute lightHeight = xmlDoc.CreateAttribute("height");
@@ -445,13 +445,13 @@ namespace _3dVectorDrawer
                     lightNode.Attributes.Append(lightHeight);
 
                     XmlAttribute lightx1y1z1 = xmlDoc.CreateAttribute("x1y1z1");
-                    lightx1y1z1.Value = lR.PosX1 + "," + lR.PosY1 + "," + lR.PosZ1;
+                    lightx1y1z1.Value = InvariantList(lR.PosX1, lR.PosY1, lR.PosZ1);
                     lightNode.Attributes.Append(lightx1y1z1);
 
                     XmlNode geometryNode = xmlDoc.CreateElement("geometry");
 
                     XmlAttribute geometryPosition = xmlDoc.CreateAttribute("position");
-                    geometryPosition.Value = lR.MeshObj.position.x + "," + lR.MeshObj.position.y + "," + lR.MeshObj.position.z;
+                    geometryPosition.Value = InvariantList(lR.MeshObj.position.x, lR.MeshObj.position.y, lR.MeshObj.position.z);
                     geometryNode.Attributes.Append(geometryPosition);
 
                     lightNode.AppendChild(geometryNode);
@@ -459,7 +459,7 @@ namespace _3dVectorDrawer
                     XmlNode materialNode = xmlDoc.CreateElement("material");
 
                     XmlAttribute materialColor = xmlDoc.CreateAttribute("color");
-                    materialColor.Value = lR.MeshObj.material.color.r + "," + lR.MeshObj.material.color.g + "," + lR.MeshObj.material.color.b + "," + lR.MeshObj.material.color.a;
+                    materialColor.Value = InvariantList(lR.MeshObj.material.color.r, lR.MeshObj.material.color.g, lR.MeshObj.material.color.b, lR.MeshObj.material.color.a);
                     materialNode.Attributes.Append(materialColor);
 
                     XmlAttribute materialOpacity = xmlDoc.CreateAttribute("opacity");
@@ -527,6 +527,11 @@ namespace _3dVectorDrawer
                 // compares it against for unsaved changes.
                 this.ChangesCount = thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.TextsRegistry.Count + thisW.LightsRegistry.Count;
             }
+        }
+
+        private static string InvariantList(params object[] values)
+        {
+            return String.Join(",", values.Select(v => Convert.ToString(v, CultureInfo.InvariantCulture)));
         }
 
         private void handle_about_option_click(object sender, RoutedEventArgs e)
