@@ -8,6 +8,7 @@ using System.Windows.Shapes;
 using Microsoft.Win32;
 using Vector_Functions_3D;
 using System.Diagnostics;
+using System.Globalization;
 
 namespace _3dVectorDrawer
 {
@@ -123,12 +124,12 @@ namespace _3dVectorDrawer
 					//Line Geometry
 					lGeometryText += "\"Geometry\",\r\n";
 					lGeometryText += "\"" + RandomString(5) + "-" + RandomString(4) + "-" + RandomString(4) + "-" + RandomString(8) + "\",\r\n";
-					lGeometryText += "\"" + lRecord.PosX1.ToString() + ","
-						+ lRecord.PosY1.ToString() + ","
-						+ lRecord.PosZ1.ToString() + ","
-						+ lRecord.PosX2.ToString() + ","
-						+ lRecord.PosY2.ToString() + ","
-						+ lRecord.PosZ2.ToString()
+					lGeometryText += "\"" + lRecord.PosX1.ToString(CultureInfo.InvariantCulture) + ","
+						+ lRecord.PosY1.ToString(CultureInfo.InvariantCulture) + ","
+						+ lRecord.PosZ1.ToString(CultureInfo.InvariantCulture) + ","
+						+ lRecord.PosX2.ToString(CultureInfo.InvariantCulture) + ","
+						+ lRecord.PosY2.ToString(CultureInfo.InvariantCulture) + ","
+						+ lRecord.PosZ2.ToString(CultureInfo.InvariantCulture)
 						+ "\",\r\n";
 				}
 				if (lMatertialText.Substring(lMatertialText.Length - 3) == ",\r\n")
@@ -356,7 +357,7 @@ namespace _3dVectorDrawer
 						}
 						// A textured polygon takes its UVs from the map's UVApply as one flat list
 						// "[u0,v0,u1,v1,...]". The script indexes it in pairs by UV index.
-						thisUVs.Add("[" + String.Join(",", tempUVArr.ToArray()) + "]");
+						thisUVs.Add("[" + String.Join(",", tempUVArr.ConvertAll(uv => uv.ToString(CultureInfo.InvariantCulture))) + "]");
 					}
 					else
 					{
@@ -371,7 +372,7 @@ namespace _3dVectorDrawer
 								tempUVArr.Add(((UV)thisUV).u);
 								tempUVArr.Add(((UV)thisUV).v);
 							}
-							thisUVs.Add("[" + String.Join(",", tempUVArr.ToArray()) + "]");
+							thisUVs.Add("[" + String.Join(",", tempUVArr.ConvertAll(uv => uv.ToString(CultureInfo.InvariantCulture))) + "]");
 						}
 					}
 
@@ -380,7 +381,7 @@ namespace _3dVectorDrawer
 					pMatertialText += "\"" + RandomString(5) + "-" + RandomString(4) + "-" + RandomString(4) + "-" + RandomString(8) + "\",\r\n";
 
 					pMatertialText += pRecord.MeshObj.material.color.getHex().ToString() + ",\r\n";
-					pMatertialText += pRecord.MeshObj.material.opacity.ToString() + ",\r\n";
+					pMatertialText += pRecord.MeshObj.material.opacity.ToString(CultureInfo.InvariantCulture) + ",\r\n";
 
 					// The texture id (0 when the polygon has no map) is followed by a constant 0.
 					// This pads each polygon's material block to six entries, so it keeps the same
@@ -394,26 +395,26 @@ namespace _3dVectorDrawer
 					// SideSelected 3 marks a triangle, written as 9 coordinates. Any other value
 					// writes 4 corners, which is 12 coordinates. The side count written just below
 					// must match, because the script picks 9 or 12 values from it.
-					pGeometryText += "\"" + (pRecord.SideSelected != 3 ? pRecord.PosX1.ToString() + ","
-						+ pRecord.PosY1.ToString() + ","
-						+ pRecord.PosZ1.ToString() + ","
-						+ pRecord.PosX2.ToString() + ","
-						+ pRecord.PosY2.ToString() + ","
-						+ pRecord.PosZ2.ToString() + ","
-						+ pRecord.PosX3.ToString() + ","
-						+ pRecord.PosY3.ToString() + ","
-						+ pRecord.PosZ3.ToString() + ","
-						+ pRecord.PosX4.ToString() + ","
-						+ pRecord.PosY4.ToString() + ","
-						+ pRecord.PosZ4.ToString() : pRecord.PosX1.ToString() + ","
-						+ pRecord.PosY1.ToString() + ","
-						+ pRecord.PosZ1.ToString() + ","
-						+ pRecord.PosX2.ToString() + ","
-						+ pRecord.PosY2.ToString() + ","
-						+ pRecord.PosZ2.ToString() + ","
-						+ pRecord.PosX3.ToString() + ","
-						+ pRecord.PosY3.ToString() + ","
-						+ pRecord.PosZ3.ToString())
+					pGeometryText += "\"" + (pRecord.SideSelected != 3 ? pRecord.PosX1.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosY1.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosZ1.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosX2.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosY2.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosZ2.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosX3.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosY3.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosZ3.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosX4.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosY4.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosZ4.ToString(CultureInfo.InvariantCulture) : pRecord.PosX1.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosY1.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosZ1.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosX2.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosY2.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosZ2.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosX3.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosY3.ToString(CultureInfo.InvariantCulture) + ","
+						+ pRecord.PosZ3.ToString(CultureInfo.InvariantCulture))
 						+ "\",\r\n";
 
 					// Written as the strings "3" or "4", since the script compares theseSides
@@ -614,9 +615,9 @@ namespace _3dVectorDrawer
 				{
 					THREEJSObject thisLight = new THREEJSObject();
 					pLightText += "\"PointLight\",\r\n";
-					pLightText += "\"" + lRecord.PosX1.ToString() + ","
-						+ lRecord.PosY1.ToString() + ","
-						+ lRecord.PosZ1.ToString()
+					pLightText += "\"" + lRecord.PosX1.ToString(CultureInfo.InvariantCulture) + ","
+						+ lRecord.PosY1.ToString(CultureInfo.InvariantCulture) + ","
+						+ lRecord.PosZ1.ToString(CultureInfo.InvariantCulture)
 						+ "\",\r\n";
 					// The colour is quoted here, unlike line and polygon colours, and the script
 					// turns it back into a number with parseInt.
