@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Globalization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO.Compression;
 using System.Windows;
@@ -90,14 +91,14 @@ namespace _3dVectorDrawer
                         line.Attributes.Append(lineId);
                         XmlAttribute vertices = requirements.CreateAttribute("vertices");
                         // Six numbers per line, start point then end point: "x1,y1,z1,x2,y2,z2".
-                        vertices.Value = item.PosX1.ToString() + "," + item.PosY1.ToString() + "," + item.PosZ1.ToString() + "," +
-                            item.PosX2.ToString() + "," + item.PosY2.ToString() + "," + item.PosZ2.ToString();
+                        vertices.Value = item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture);
                         line.Attributes.Append(vertices);
                         XmlAttribute lineColor = requirements.CreateAttribute("lineColor");
                         // R(), G() and B() are written as returned, while alpha comes from the a
                         // field scaled by 255. The scaled alpha is not rounded, so a = 0.5 is
                         // written as "A127.5".
-                        lineColor.Value = "R" + item.LineObj.material.color.R().ToString() + ",G" + item.LineObj.material.color.G().ToString() + ",B" + item.LineObj.material.color.B().ToString() + ",A" + (item.LineObj.material.color.a*255).ToString();
+                        lineColor.Value = "R" + item.LineObj.material.color.R().ToString() + ",G" + item.LineObj.material.color.G().ToString() + ",B" + item.LineObj.material.color.B().ToString() + ",A" + (item.LineObj.material.color.a*255).ToString(CultureInfo.InvariantCulture);
                         line.Attributes.Append(lineColor);
                         XmlAttribute thickness = requirements.CreateAttribute("thickness");
                         // Line materials are read as LineBasicMaterial here. Any other material
@@ -141,7 +142,7 @@ namespace _3dVectorDrawer
                         {
                             foreach (var th2 in th)
                             {
-                                uvmapping.Add("[" + cvi1.ToString() + "~" + ((UV)th2).u + "," + ((UV)th2).v + "]");
+                                uvmapping.Add("[" + cvi1.ToString() + "~" + ((UV)th2).u.ToString(CultureInfo.InvariantCulture) + "," + ((UV)th2).v.ToString(CultureInfo.InvariantCulture) + "]");
                             }
                             // cvi1 counts faces, not UVs. It advances once per outer entry, even
                             // when that entry holds no UVs.
@@ -158,8 +159,8 @@ namespace _3dVectorDrawer
                         // A SideSelected of 3 means a three-sided polygon and writes nine numbers.
                         // Any other value writes twelve numbers for four corners.
                         vertices.Value = (item.SideSelected != 3 ? 
-                            item.PosX1.ToString() + "," + item.PosY1.ToString() + "," + item.PosZ1.ToString() + "," + item.PosX2.ToString() + "," + item.PosY2.ToString() + "," + item.PosZ2.ToString() + "," + item.PosX3.ToString() + "," + item.PosY3.ToString() + "," + item.PosZ3.ToString() + "," + item.PosX4.ToString() + "," + item.PosY4.ToString() + "," + item.PosZ4.ToString() : 
-                            item.PosX1.ToString() + "," + item.PosY1.ToString() + "," + item.PosZ1.ToString() + "," + item.PosX2.ToString() + "," + item.PosY2.ToString() + "," + item.PosZ2.ToString() + "," + item.PosX3.ToString() + "," + item.PosY3.ToString() + "," + item.PosZ3.ToString());
+                            item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," + item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture) + "," + item.PosX3.ToString(CultureInfo.InvariantCulture) + "," + item.PosY3.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ3.ToString(CultureInfo.InvariantCulture) + "," + item.PosX4.ToString(CultureInfo.InvariantCulture) + "," + item.PosY4.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ4.ToString(CultureInfo.InvariantCulture) : 
+                            item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," + item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture) + "," + item.PosX3.ToString(CultureInfo.InvariantCulture) + "," + item.PosY3.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ3.ToString(CultureInfo.InvariantCulture));
                         polygon.Attributes.Append(vertices);
                         XmlAttribute facesAttribute = requirements.CreateAttribute("faces");
                         facesAttribute.Value = string.Join(",", faces);
@@ -168,7 +169,7 @@ namespace _3dVectorDrawer
                         uvs.Value = string.Join(",", uvmapping);
                         polygon.Attributes.Append(uvs);
                         XmlAttribute faceColor = requirements.CreateAttribute("faceColor");
-                        faceColor.Value = "R" + item.MeshObj.material.color.R().ToString() + ",G" + item.MeshObj.material.color.G().ToString() + ",B" + item.MeshObj.material.color.B().ToString() + ",A" + (item.MeshObj.material.color.a * 255).ToString();
+                        faceColor.Value = "R" + item.MeshObj.material.color.R().ToString() + ",G" + item.MeshObj.material.color.G().ToString() + ",B" + item.MeshObj.material.color.B().ToString() + ",A" + (item.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
                         polygon.Attributes.Append(faceColor);
                         XmlAttribute faceOpacity = requirements.CreateAttribute("opacity");
                         faceOpacity.Value = item.MeshObj.material.opacity.ToString();
@@ -184,7 +185,7 @@ namespace _3dVectorDrawer
                         XmlAttribute uvApply = requirements.CreateAttribute("uvApply");
                         // Each UV pair is written as "u,v", and pairs are separated by "~", for
                         // example "0,0~1,0~1,1". Without a map the attribute is present but empty.
-                        uvApply.Value = item.MeshObj.material.map != null ? string.Join("~", item.MeshObj.material.map.UVApply.Select(lx => lx.u.ToString() + "," + lx.v.ToString())) : "";
+                        uvApply.Value = item.MeshObj.material.map != null ? string.Join("~", item.MeshObj.material.map.UVApply.Select(lx => lx.u.ToString(CultureInfo.InvariantCulture) + "," + lx.v.ToString(CultureInfo.InvariantCulture))) : "";
                         polygon.Attributes.Append(uvApply);
                         polys.AppendChild(polygon);
                     }
@@ -206,10 +207,10 @@ namespace _3dVectorDrawer
                         text.Attributes.Append(polygonId);
                         XmlAttribute vertices = requirements.CreateAttribute("position");
                         // A text has a single anchor point, so only the first vertex is written.
-                        vertices.Value = item.PosX1.ToString() + "," + item.PosY1.ToString() + "," + item.PosZ1.ToString();
+                        vertices.Value = item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture);
                         text.Attributes.Append(vertices);
                         XmlAttribute textColor = requirements.CreateAttribute("textColor");
-                        textColor.Value = "R" + item.MeshObj.material.color.R().ToString() + ",G" + item.MeshObj.material.color.G().ToString() + ",B" + item.MeshObj.material.color.B().ToString() + ",A" + (item.MeshObj.material.color.a * 255).ToString();
+                        textColor.Value = "R" + item.MeshObj.material.color.R().ToString() + ",G" + item.MeshObj.material.color.G().ToString() + ",B" + item.MeshObj.material.color.B().ToString() + ",A" + (item.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
                         text.Attributes.Append(textColor);
                         XmlAttribute groupId = requirements.CreateAttribute("groupId");
                         groupId.Value = item.GroupId.ToString();
@@ -243,10 +244,10 @@ namespace _3dVectorDrawer
                         lightId.Value = item.LightId.ToString();
                         light.Attributes.Append(lightId);
                         XmlAttribute position = requirements.CreateAttribute("position");
-                        position.Value = item.PosX1.ToString() + "," + item.PosY1.ToString() + "," + item.PosZ1.ToString();
+                        position.Value = item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture);
                         light.Attributes.Append(position);
                         XmlAttribute lightColor = requirements.CreateAttribute("lightColor");
-                        lightColor.Value = "R" + item.MeshObj.material.color.R().ToString() + ",G" + item.MeshObj.material.color.G().ToString() + ",B" + item.MeshObj.material.color.B().ToString() + ",A" + (item.MeshObj.material.color.a * 255).ToString();
+                        lightColor.Value = "R" + item.MeshObj.material.color.R().ToString() + ",G" + item.MeshObj.material.color.G().ToString() + ",B" + item.MeshObj.material.color.B().ToString() + ",A" + (item.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
                         light.Attributes.Append(lightColor);
                         XmlAttribute groupId = requirements.CreateAttribute("groupId");
                         groupId.Value = item.GroupId.ToString();
@@ -335,16 +336,16 @@ namespace _3dVectorDrawer
                         // A line row has six vertex numbers, then colour, thickness and group.
                         // Alpha is a times 255 and is not rounded.
                         results += "\"type:line\",\"lineId:" + item.LineId.ToString() + "\"," +
-                            "\"vertices:" + item.PosX1.ToString() + "," +
-                            item.PosY1.ToString() + "," +
-                            item.PosZ1.ToString() + "," +
-                            item.PosX2.ToString() + "," +
-                            item.PosY2.ToString() + "," +
-                            item.PosZ2.ToString() + "\"," +
+                            "\"vertices:" + item.PosX1.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosY1.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosX2.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosY2.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosZ2.ToString(CultureInfo.InvariantCulture) + "\"," +
                             "\"lineColor:R" + item.LineObj.material.color.R().ToString() +
                             ",G" + item.LineObj.material.color.G().ToString() +
                             ",B" + item.LineObj.material.color.B().ToString() +
-                            ",A" + (item.LineObj.material.color.a * 255).ToString() + "\"," +
+                            ",A" + (item.LineObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture) + "\"," +
                             "\"lineThickness:" + ((LineBasicMaterial)item.LineObj.material).linewidth.ToString() + "\"," +
                             "\"groupId:" + item.GroupId.ToString() + "\"" + "\r\n";
                     }
@@ -376,7 +377,7 @@ namespace _3dVectorDrawer
                         {
                             foreach (var th2 in th)
                             {
-                                uvmapping.Add("[" + cvi1.ToString() + "~" + ((UV)th2).u + "," + ((UV)th2).v + "]");
+                                uvmapping.Add("[" + cvi1.ToString() + "~" + ((UV)th2).u.ToString(CultureInfo.InvariantCulture) + "," + ((UV)th2).v.ToString(CultureInfo.InvariantCulture) + "]");
                             }
                             cvi1++;
                         }
@@ -392,14 +393,14 @@ namespace _3dVectorDrawer
                         // Twelve vertex numbers are written unless SideSelected is 3, which writes
                         // nine.
                         results += "\"type:polygon\",\"polygonId:" + item.PolygonId.ToString() + "\",\"faceType:" + item.Face + "\",\"vertices:" +
-                            (item.SideSelected != 3 ? item.PosX1.ToString() + "," + item.PosY1.ToString() + "," + item.PosZ1.ToString() + "," + item.PosX2.ToString() + "," + item.PosY2.ToString() + "," + item.PosZ2.ToString() + "," + item.PosX3.ToString() + "," + item.PosY3.ToString() + "," + item.PosZ3.ToString() + "," + item.PosX4.ToString() + "," + item.PosY4.ToString() + "," + item.PosZ4.ToString() :
-                            item.PosX1.ToString() + "," + item.PosY1.ToString() + "," + item.PosZ1.ToString() + "," + item.PosX2.ToString() + "," + item.PosY2.ToString() + "," + item.PosZ2.ToString() + "," + item.PosX3.ToString() + "," + item.PosY3.ToString() + "," + item.PosZ3.ToString()) +
+                            (item.SideSelected != 3 ? item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," + item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture) + "," + item.PosX3.ToString(CultureInfo.InvariantCulture) + "," + item.PosY3.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ3.ToString(CultureInfo.InvariantCulture) + "," + item.PosX4.ToString(CultureInfo.InvariantCulture) + "," + item.PosY4.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ4.ToString(CultureInfo.InvariantCulture) :
+                            item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," + item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture) + "," + item.PosX3.ToString(CultureInfo.InvariantCulture) + "," + item.PosY3.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ3.ToString(CultureInfo.InvariantCulture)) +
                         "\",\"faces:" + string.Join(",", faces) +
                         "\",\"uvs:" + string.Join(",", uvmapping) +
                         "\",\"faceColor:R" + item.MeshObj.material.color.R().ToString() +
                         ",G" + item.MeshObj.material.color.G().ToString() +
                         ",B" + item.MeshObj.material.color.B().ToString() +
-                        ",A" + (item.MeshObj.material.color.a * 255).ToString() +
+                        ",A" + (item.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture) +
                         "\",\"faceOpacity:" + item.MeshObj.material.opacity.ToString() +
                         "\",\"groupdId:" + item.GroupId.ToString() +
                         "\",\"map:" + (item.MeshObj.material.map != null ? item.MeshObj.material.map.TextureId.ToString() : "") +
@@ -417,16 +418,16 @@ namespace _3dVectorDrawer
                     foreach (TextRegistry item in thisW.TextsRegistry)
                     {
                         results += "\"type:text\",\"textId:" + item.TextId.ToString() + "\"," +
-                            "\"position:" + item.PosX1.ToString() + "," +
-                            item.PosY1.ToString() + "," +
-                            item.PosZ1.ToString() + "\"," +
+                            "\"position:" + item.PosX1.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosY1.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosZ1.ToString(CultureInfo.InvariantCulture) + "\"," +
                             "\"textColor:R" + item.MeshObj.material.color.R().ToString() +
                             ",G" + item.MeshObj.material.color.G().ToString() +
                             ",B" + item.MeshObj.material.color.B().ToString() +
-                            ",A" + (item.MeshObj.material.color.a * 255).ToString() + "\"," +
+                            ",A" + (item.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture) + "\"," +
                             "\"groupdId:" + item.GroupId.ToString() +
                             "\",\"textSize:" + item.TextSize.ToString() +
-                            "\",\"text:" + item.Text +
+                            "\",\"text:" + item.Text.Replace("\"", "\"\"") +
                             "\",\"overlay:" + item.MeshObj.material.overlay.ToString() +
                             "\"" + "\r\n";
                     }
@@ -441,13 +442,13 @@ namespace _3dVectorDrawer
                     foreach (LightRegistry item in thisW.LightsRegistry)
                     {
                         results += "\"type:light\",\"lightId:" + item.LightId.ToString() + "\"," +
-                            "\"position:" + item.PosX1.ToString() + "," +
-                            item.PosY1.ToString() + "," +
-                            item.PosZ1.ToString() + "\"," +
+                            "\"position:" + item.PosX1.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosY1.ToString(CultureInfo.InvariantCulture) + "," +
+                            item.PosZ1.ToString(CultureInfo.InvariantCulture) + "\"," +
                             "\"lightColor:R" + item.MeshObj.material.color.R().ToString() +
                             ",G" + item.MeshObj.material.color.G().ToString() +
                             ",B" + item.MeshObj.material.color.B().ToString() +
-                            ",A" + (item.MeshObj.material.color.a * 255).ToString() + "\"," +
+                            ",A" + (item.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture) + "\"," +
                             "\"groupdId:" + item.GroupId.ToString() + "\"" + "\r\n";
                     }
 
