@@ -678,7 +678,7 @@ namespace _3dVectorDrawer
 
                 // The text must parse as an Int32 before it is converted.
                 int val = 0;
-                if (!Int32.TryParse(((Text)sender).Text, out val)) return;
+                if (!Int32.TryParse(((Text)sender).Text, out val) || val < Int16.MinValue || val > Int16.MaxValue) return;
 
                 // Convert.ToInt16 narrows to a 16-bit value, so only whole numbers from -32768 to
                 // 32767 fit.
@@ -720,7 +720,7 @@ namespace _3dVectorDrawer
                 thisW.CancelDraw();
 
                 int val = 0;
-                if (!Int32.TryParse(((Text)sender).Text, out val)) return;
+                if (!Int32.TryParse(((Text)sender).Text, out val) || val < Int16.MinValue || val > Int16.MaxValue) return;
 
                 int segments = Convert.ToInt16(((Text)sender).Text);
 
@@ -758,7 +758,7 @@ namespace _3dVectorDrawer
                 thisW.CancelDraw();
 
                 int val = 0;
-                if (!Int32.TryParse(((Text)sender).Text, out val)) return;
+                if (!Int32.TryParse(((Text)sender).Text, out val) || val < Int16.MinValue || val > Int16.MaxValue) return;
 
                 int segments = Convert.ToInt16(((Text)sender).Text);
 
@@ -798,7 +798,7 @@ namespace _3dVectorDrawer
                 thisW.CancelDraw();
 
                 int val = 0;
-                if (!Int32.TryParse(((Text)sender).Text, out val)) return;
+                if (!Int32.TryParse(((Text)sender).Text, out val) || val < Int16.MinValue || val > Int16.MaxValue) return;
                 int segments = Convert.ToInt16(((Text)sender).Text);
 
 
@@ -836,7 +836,7 @@ namespace _3dVectorDrawer
             {
                 thisW.CancelDraw();
                 int val = 0;
-                if (!Int32.TryParse(((Text)sender).Text, out val)) return;
+                if (!Int32.TryParse(((Text)sender).Text, out val) || val < Int16.MinValue || val > Int16.MaxValue) return;
                 int segments = Convert.ToInt16(((Text)sender).Text);
 
 
@@ -873,7 +873,7 @@ namespace _3dVectorDrawer
             {
                 thisW.CancelDraw();
                 int val = 0;
-                if (!Int32.TryParse(((Text)sender).Text, out val)) return;
+                if (!Int32.TryParse(((Text)sender).Text, out val) || val < Int16.MinValue || val > Int16.MaxValue) return;
                 int segments = Convert.ToInt16(((Text)sender).Text);
 
 
