@@ -734,9 +734,13 @@ namespace _3dVectorDrawer
                     chkSetDrawingPointerSphere.Content = "Set Drawing Mode";
                     chkSetDrawingPointerSphere.IsChecked = false;
                     thisW.renderer.MouseAsControl = true;
-                    // The group text must be an integer, otherwise Convert throws before drawing
-                    // mode is set.
-                    thisW.CurrentGroup = Convert.ToInt32(txtLGroup.Text);
+                    // The group text should be an integer. Empty or non-integer text keeps the
+                    // previous group.
+                    int groupId;
+                    if (int.TryParse(txtLGroup.Text, out groupId))
+                    {
+                        thisW.CurrentGroup = groupId;
+                    }
                     double x = 0;
 
                     // The auto-connect distance changes only when the text parses. Otherwise the
@@ -852,7 +856,11 @@ namespace _3dVectorDrawer
 
 
                     thisW.renderer.MouseAsControl = true;
-                    thisW.CurrentGroup = Convert.ToInt32(txtPGroup.Text);
+                    int groupId;
+                    if (int.TryParse(txtPGroup.Text, out groupId))
+                    {
+                        thisW.CurrentGroup = groupId;
+                    }
                     double x = 0;
                     if (double.TryParse(txtACDisP.Text, out x) == true)
                     {
@@ -1002,8 +1010,12 @@ namespace _3dVectorDrawer
                     chkSetDrawingPointerSphere.IsChecked = false;
 
                     thisW.renderer.MouseAsControl = true;
-                    // The text group field must hold an integer, otherwise Convert throws.
-                    thisW.CurrentGroup = Convert.ToInt32(txtTGroup.Text);
+                    // The text group field should hold an integer, otherwise the group stays.
+                    int groupId;
+                    if (int.TryParse(txtTGroup.Text, out groupId))
+                    {
+                        thisW.CurrentGroup = groupId;
+                    }
                     double x = 0;
                     if (double.TryParse(txtACDisT.Text, out x) == true)
                     {
