@@ -261,10 +261,10 @@ namespace _3dVectorDrawer
 					break;
 				case WM_MOUSEWHEEL:
 					MainWindow thisM2 = (MainWindow)Owner;
-					// The high word of wParam holds the signed wheel delta, so the sign of wParam
-					// read as an int gives the wheel direction. Only the direction is used: +1 for
+					// The high word of wParam holds the signed wheel delta, so the sign of that
+					// word gives the wheel direction. Only the direction is used: +1 for
 					// a turn away from the user and -1 for a turn toward the user.
-					int dist = (int)wParam > 0 ? 1 : -1;
+					int dist = (short)MainWindow.HIWORD(wParam) > 0 ? 1 : -1;
 					// Deferred at Background priority so the hook returns at once; the depth
 					// change is applied later on the dispatcher thread.
 					Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Action(() =>
