@@ -872,7 +872,8 @@ namespace _3dVectorDrawer
                 foreach (Tuple<string, string> tb in textboxes)
                 {
                     double d = 0;
-                    if (!double.TryParse(tb.Item2, out d))
+                    int n = 0;
+                    if (!double.TryParse(tb.Item2, out d) || (tb.Item1 == "GroupId" && !int.TryParse(tb.Item2, out n)))
                     {
                         var wndResult = MessageBox.Show("The value of " + (String)tb.Item2 + " is not valid for Field " + tb.Item1 + "\nPlease correct error and try it again.", "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -882,8 +883,8 @@ namespace _3dVectorDrawer
                 //Assign Opacity and Group Id
                 curItem.MeshObj.material.opacity = Convert.ToDouble(txtOpacity);
                 curItem.Opacity = Convert.ToDouble(txtOpacity);
-                // The group id passes double.TryParse above but is converted with ToInt32, so a
-                // value such as "2.5" gets past the check and then throws here.
+                // The group id is also checked as a whole number above, so a value such as "2.5"
+                // stops the update before ToInt32 runs here.
                 curItem.MeshObj.material.groupId = Convert.ToInt32(txtGrpId);
 
                 //Vertices Point 1
@@ -999,6 +1000,11 @@ namespace _3dVectorDrawer
                     // An empty fourth label marks the polygon as a triangle.
                     curItem.MeshObj.geometry.vertices[3].vcoordinate = "";
                 }
+
+                // Computed again now that the vertices are in place.
+                curItem.MeshObj.geometry.computeCentroids();
+                curItem.MeshObj.geometry.computeFaceNormals();
+                curItem.MeshObj.geometry.computeTangents();
 
                 PolygonRegistry.ItemsSource = mainWnd.thisW.PolygonsRegistry;
                 // The edit is committed to push the values into the bound item, then cancelled so
