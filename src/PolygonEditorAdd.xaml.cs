@@ -743,7 +743,7 @@ namespace _3dVectorDrawer
                 thisP.FaceSelected = thisP.getFaceSelection();
 
                 // Centroids, normals and tangents are computed from the new faces. The vertices
-                // are moved further down without recomputing these.
+                // are moved further down, and these are computed again once they are in place.
                 thisP.MeshObj.geometry.computeCentroids();
                 thisP.MeshObj.geometry.computeFaceNormals();
                 thisP.MeshObj.geometry.computeTangents();
@@ -952,8 +952,9 @@ namespace _3dVectorDrawer
                 foreach (var thisTuple in thisTupleArray)
                 {
                     double num1 = 0;
+                    int num2 = 0;
 
-                    if (!double.TryParse(thisTuple.Item2, out num1))
+                    if (!double.TryParse(thisTuple.Item2, out num1) || (thisTuple.Item1 == "GroupId" && !int.TryParse(thisTuple.Item2, out num2)))
                     {
                         var finalValue = MessageBox.Show("The value of " + thisTuple.Item2 + " is not valid for Field " + thisTuple.Item1 + "\nPlease correct error and try it again.", "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
@@ -963,8 +964,8 @@ namespace _3dVectorDrawer
                 thisP.MeshObj.material.opacity = Convert.ToDouble(Opacity);
                 thisP.Opacity = Convert.ToDouble(Opacity);
 
-                // GroupId passes the double check above but is converted with Convert.ToInt32 on
-                // the string.
+                // GroupId is also checked as a whole number above, because it is converted with
+                // Convert.ToInt32 on the string.
                 thisP.MeshObj.material.groupId = Convert.ToInt32(GroupId);
 
                 #region "Change points 1"
@@ -1115,6 +1116,10 @@ namespace _3dVectorDrawer
                 // The row leaves the pending list before the mesh joins the scene. The main
                 // registry receives a new PolygonRegistry wrapping the same MeshObj, so later
                 // edits to that mesh show in both places.
+                thisP.MeshObj.geometry.computeCentroids();
+                thisP.MeshObj.geometry.computeFaceNormals();
+                thisP.MeshObj.geometry.computeTangents();
+
                 thesePAdds.Remove(thisP);
                 main.thisW.scene.add(thisP.MeshObj);
                 main.thisW.PolygonsRegistry.Add(new PolygonRegistry(thisP.MeshObj.position.y + main.thisW.height_curr, thisP.MeshObj, main.thisW.Axis_master.position));
