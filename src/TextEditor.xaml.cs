@@ -215,10 +215,8 @@ namespace _3dVectorDrawer
             if (_sender.Content.ToString() == "Select")
             {
                 _sender.Content = "Selected";
-                // The row is taken from the grid's SelectedIndex, not from the clicked button's
-                // own row.
-                int rindex = TextRegistry.SelectedIndex; 
-                TextRegistry currT = TextRegistry.Items[rindex] as TextRegistry;
+                // The row is taken from the clicked button's own row.
+                TextRegistry currT = _sender.DataContext as TextRegistry;
  
                 MeshBasicMaterial material = currT.MeshObj.material as MeshBasicMaterial;
                 material.isSelected = true; // Now select this text
@@ -226,8 +224,7 @@ namespace _3dVectorDrawer
             else if (_sender.Content.ToString() == "Selected")
             {
                 _sender.Content = "Select";
-                int rindex = TextRegistry.SelectedIndex;
-                TextRegistry currT = TextRegistry.Items[rindex] as TextRegistry;
+                TextRegistry currT = _sender.DataContext as TextRegistry;
               
                 MeshBasicMaterial material = currT.MeshObj.material as MeshBasicMaterial;
                 material.isSelected = false; // Now deselect this text
@@ -236,7 +233,7 @@ namespace _3dVectorDrawer
             TextRegistry.Items.Refresh();
             // Items.Refresh re-binds the row captions from the Selection property, so the text set
             // on the button above may be replaced by the bound value.
-            TextRegistry.ScrollIntoView(TextRegistry.Items[TextRegistry.SelectedIndex]);
+            TextRegistry.ScrollIntoView(_sender.DataContext);
         }
 
         private void SelectBtn_Click2(object sender, RoutedEventArgs e)
@@ -358,9 +355,10 @@ namespace _3dVectorDrawer
                 else
                     label1 = (selectedcells[28].Column.GetCellContent(selectedcells[28].Item) as TextBlock).Text;
 
-                // All five values must parse as double before anything below writes position,
-                // size, label or group. Colour and overlay were already written to the mesh above,
-                // so a rejected value leaves those two changes in place.
+                // All five values must parse as double, the group id as a whole number, before
+                // anything below writes position, size, label or group. Colour and overlay were
+                // already written to the mesh above, so a rejected value leaves those two changes
+                // in place.
                 Tuple<string /*Field*/, string /*Value*/>[] fields =
                 {
                     new Tuple<string, string>("X1", X11),
@@ -375,8 +373,9 @@ namespace _3dVectorDrawer
                 foreach (Tuple<string, string> el in fields)
                 {
                     double e1 = 0;
+                    int g1 = 0;
                     bool p1 = Double.TryParse(el.Item2, out e1);
-                    if (!p1)
+                    if (!p1 || (el.Item1 == "GroupId" && !Int32.TryParse(el.Item2, out g1)))
                     {
                         MessageBoxResult x = MessageBox.Show("The value of " + el.Item2 + " is not valid for Field " + el.Item1 + "\nPlease correct error and try it again.",
                                 "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -428,8 +427,8 @@ namespace _3dVectorDrawer
                 matText.textSize = Convert.ToDouble(fs1);
                 matText.label = label1;
                 matText.overlay = BoolOverlay;
-                // The group value was checked with Double.TryParse but is converted here with
-                // Convert.ToInt32.
+                // The group value was also checked as a whole number above, because it is
+                // converted here with Convert.ToInt32.
                 matText.groupId = Convert.ToInt32(gid1);
 
                 TextRegistry.ItemsSource = mw.thisW.TextsRegistry;
@@ -447,24 +446,20 @@ namespace _3dVectorDrawer
             if (_sender.Content.ToString() == "Display")
             {
                 _sender.Content = "Displayed";
-                int rindex = TextRegistry.SelectedIndex;
-                // The material is cast to LineBasicMaterial here, while SelectBtn_Click casts the
-                // same mesh material to MeshBasicMaterial.
-                TextRegistry currT = TextRegistry.Items[rindex] as TextRegistry;
-                LineBasicMaterial material = currT.MeshObj.material as LineBasicMaterial;
+                TextRegistry currT = _sender.DataContext as TextRegistry;
+                Material material = currT.MeshObj.material;
                 material.isDisplayed = true; // Now opaque display this text
             }
             else if (_sender.Content.ToString() == "Displayed")
             {
                 _sender.Content = "Display";
-                int rindex = TextRegistry.SelectedIndex;
-                TextRegistry currT = TextRegistry.Items[rindex] as TextRegistry;
-                LineBasicMaterial material = currT.MeshObj.material as LineBasicMaterial;
+                TextRegistry currT = _sender.DataContext as TextRegistry;
+                Material material = currT.MeshObj.material;
                 material.isDisplayed = false; // Do not opaque display this text
             }
             TextRegistry.CancelEdit();
             TextRegistry.Items.Refresh();
-            TextRegistry.ScrollIntoView(TextRegistry.Items[TextRegistry.SelectedIndex]);
+            TextRegistry.ScrollIntoView(_sender.DataContext);
         }
 
         private void opt_close_Click(object sender, RoutedEventArgs e)
