@@ -384,10 +384,12 @@ namespace _3dVectorDrawer
                 foreach (Tuple<string, string> entry in Vals5)
                 {
                     double output = 0.0;
+                    int wholeOutput = 0;
                     // Each value is parsed before anything is assigned, so a bad entry stops the
                     // add with no change to the mesh or the registries. The colour and overlay
                     // have already been written to the material by this point, though.
-                    if (Double.TryParse(entry.Item2, out output) == false)
+                    if (Double.TryParse(entry.Item2, out output) == false
+                        || (entry.Item1 == "GroupId" && Int32.TryParse(entry.Item2, out wholeOutput) == false))
                     {
                         MessageBoxResult result2 = MessageBox.Show("The value of " + entry.Item2 + " is not valid for Field "
                             + entry.Item1 + "\nPlease correct error and try it again.", "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -444,8 +446,8 @@ namespace _3dVectorDrawer
                 mat.label = lbl; //Label
                 mat.overlay = mat_overlay; //Overlay
                 
-                // GroupId only passed a double parse, so a value with a fractional part, such as
-                // "2.5", passes the check and is then handled by Convert.ToInt32 here.
+                // GroupId was checked above to be a whole number, so Convert.ToInt32 accepts it
+                // here.
                 tr.MeshObj.material.groupId = Convert.ToInt32(gpId); //GroupId
 
                 // The row is taken out of the pending list, then the mesh is added to the scene
