@@ -270,6 +270,13 @@ namespace _3dVectorDrawer
 
                         try
                         {
+                            if (url.Length > 7)
+                            {
+                                if (!url.ToLower().StartsWith("http://") && !url.ToLower().StartsWith("https://"))
+                                {
+                                    url = "http://" + url;
+                                }
+                            }
                             var request = (HttpWebRequest)WebRequest.Create(url);
                             // A HEAD request checks that the address answers without downloading
                             // the image. A failing status comes back as a WebException and ends
@@ -280,7 +287,9 @@ namespace _3dVectorDrawer
 
                             // The brush is built only to prove a BitmapImage can be made from the
                             // text; it is not kept.
-                            ImageBrush brush = new ImageBrush(new BitmapImage(new Uri(imgSrc)));
+                            ImageBrush brush = new ImageBrush(new BitmapImage(new Uri(url)));
+
+                            imgSrc = url;
                         }
                         catch (WebException WebEx)
                         {
