@@ -59,12 +59,14 @@ namespace _3dVectorDrawer
             InitializeComponent();
             this.Loaded += UVConfigurator_Loaded;
             this.Unloaded += UVConfigurator_Unloaded;
+            this.UVCanvas.LostMouseCapture += (s, args) => { this.isDragging = false; };
         }
 
         private void UVConfigurator_Unloaded(object sender, RoutedEventArgs e)
         {
             try
             {
+                this.isDragging = false;
                 
                 
             }
@@ -868,6 +870,7 @@ namespace _3dVectorDrawer
                 {
 
                     isDragging = true;
+                    UVCanvas.CaptureMouse();
                     // This loop runs off the UI thread. Mouse position, marker, text box, line and
                     // texture updates are all posted to the dispatcher, since WPF elements may
                     // only be touched on their owning thread.
@@ -1074,12 +1077,13 @@ namespace _3dVectorDrawer
 
 
         /// <summary>
-        /// Ending the drag only needs the flag cleared. The loop checks it at the top of each pass
-        /// and stops.
+        /// Ending the drag clears the flag and releases the mouse capture. The loop checks the flag
+        /// at the top of each pass and stops.
         /// </summary>
         private void UVCanvas_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             this.isDragging = false;
+            this.UVCanvas.ReleaseMouseCapture();
         }
 
         /// <summary>
