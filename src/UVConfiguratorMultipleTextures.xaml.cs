@@ -131,12 +131,14 @@ namespace _3dVectorDrawer
 
             this.Loaded += new RoutedEventHandler(UVConfigurator_Loaded);
             this.Unloaded += new RoutedEventHandler(UVConfigurator_Unloaded);
+            UVCanvas.LostMouseCapture += (s, args) => isDragging = false;
         }
 
         void UVConfigurator_Unloaded(object sender, RoutedEventArgs e)
         {
             try
             {
+                isDragging = false;
             }
             catch (Exception)
             {
@@ -1315,6 +1317,7 @@ namespace _3dVectorDrawer
                 if (!isDragging)
                 {
                     isDragging = true;
+                    UVCanvas.CaptureMouse();
 
                     myTask = Task.Factory.StartNew(() =>
                     {
@@ -1591,6 +1594,7 @@ namespace _3dVectorDrawer
         private void UVCanvas_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             isDragging = false;
+            UVCanvas.ReleaseMouseCapture();
         }
 
         /// <summary>
