@@ -35,7 +35,7 @@ namespace _3dVectorDrawer.UserControls
             DependencyProperty.Register("SelectedColorPropertyValue",
                 typeof(Color),
                 typeof(ColorPicker3DVD),
-                new UIPropertyMetadata(null));
+                new UIPropertyMetadata(default(Color)));
 
         public Color SelectedColorPropertyValue
         {
