@@ -211,7 +211,6 @@ namespace _3dVectorDrawer
         private void SelectBtn_Click(object sender, RoutedEventArgs e)
         {
             var s = e.Source as System.Windows.Controls.Primitives.ToggleButton;
-            int Selected = 0;
             LightRegistry tempLight;
             MeshBasicMaterial selectedMaterial;
 
@@ -220,16 +219,14 @@ namespace _3dVectorDrawer
             if (s.Content.ToString() == "Select")
             {
                 s.Content = "Selected";
-                Selected = LightRegistry.SelectedIndex;
-                tempLight = LightRegistry.Items[Selected] as LightRegistry;
+                tempLight = s.DataContext as LightRegistry;
                 selectedMaterial = tempLight.MeshObj.material as MeshBasicMaterial;
                 selectedMaterial.isSelected = true;
             }
             else if (s.Content.ToString() == "Selected")
             {
                 s.Content = "Select";
-                Selected = LightRegistry.SelectedIndex;
-                tempLight = LightRegistry.Items[Selected] as LightRegistry;
+                tempLight = s.DataContext as LightRegistry;
                 selectedMaterial = tempLight.MeshObj.material as MeshBasicMaterial;
                 selectedMaterial.isSelected = false;
             }
@@ -238,7 +235,7 @@ namespace _3dVectorDrawer
             // cancelled first.
             LightRegistry.CancelEdit();
             LightRegistry.Items.Refresh();
-            LightRegistry.ScrollIntoView(LightRegistry.Items[LightRegistry.SelectedIndex]);
+            LightRegistry.ScrollIntoView(s.DataContext);
         }
 
         private void DeleteBtn_Click(object sender, RoutedEventArgs e)

@@ -405,11 +405,8 @@ namespace _3dVectorDrawer
             {
                 de.Content = "Unset Wireframe";
 
-                // The selected row, not the row whose button was clicked, decides which object is
-                // changed. Clicking a cell usually selects its row first, but nothing here checks
-                // that.
-                int index = Object3DRegistryGrid.SelectedIndex;
-                Object3DRegistry @obj3d = Object3DRegistryGrid.Items[index] as Object3DRegistry;
+                // The row whose button was clicked decides which object is changed.
+                Object3DRegistry @obj3d = de.DataContext as Object3DRegistry;
 
                 // setthe property in the datagrid
                 @obj3d.Wireframe = "Unset Wireframe";
@@ -446,8 +443,7 @@ namespace _3dVectorDrawer
             {
                 de.Content = "Set Wireframe";
 
-                int index = Object3DRegistryGrid.SelectedIndex;
-                Object3DRegistry @obj3d = Object3DRegistryGrid.Items[index] as Object3DRegistry;
+                Object3DRegistry @obj3d = de.DataContext as Object3DRegistry;
 
                 // setthe property in the datagrid
                 @obj3d.Wireframe = "Set Wireframe";
@@ -485,10 +481,7 @@ namespace _3dVectorDrawer
             // throw while an edit is open.
             Object3DRegistryGrid.CancelEdit();
             Object3DRegistryGrid.Items.Refresh();
-
-            // This uses SelectedIndex again after the refresh. When no row is selected the index
-            // is -1 and the indexer throws.
-            Object3DRegistryGrid.ScrollIntoView(Object3DRegistryGrid.Items[Object3DRegistryGrid.SelectedIndex]);
+            Object3DRegistryGrid.ScrollIntoView(de.DataContext);
         }        
 
         private void SelectBtn_Click2(object sender, RoutedEventArgs e)

@@ -422,16 +422,14 @@ namespace _3dVectorDrawer
             if (btn.Content.ToString() == "Select")
             {
                 btn.Content = "Selected";
-                var curIndex = PolygonRegistry.SelectedIndex;
-                var thisP = PolygonRegistry.Items[curIndex] as PolygonRegistry;
+                var thisP = btn.DataContext as PolygonRegistry;
                 var thisM = thisP.MeshObj.material as MeshBasicMaterial;
                 thisM.isSelected = true;
             }
             else if (btn.Content.ToString() == "Selected")
             {
                 btn.Content = "Select";
-                var curIndex = PolygonRegistry.SelectedIndex;
-                var thisP = PolygonRegistry.Items[curIndex] as PolygonRegistry;
+                var thisP = btn.DataContext as PolygonRegistry;
                 var thisM = thisP.MeshObj.material as MeshBasicMaterial;
                 thisM.isSelected = false;
             }
@@ -439,7 +437,7 @@ namespace _3dVectorDrawer
             // while a row is in edit mode throws.
             PolygonRegistry.CancelEdit();
             PolygonRegistry.Items.Refresh();
-            PolygonRegistry.ScrollIntoView(PolygonRegistry.Items[PolygonRegistry.SelectedIndex]);
+            PolygonRegistry.ScrollIntoView(btn.DataContext);
         }
 
         /// <summary>
@@ -1027,22 +1025,20 @@ namespace _3dVectorDrawer
                 if (btn.Content.ToString() == "Display")
                 {
                     btn.Content = "Displayed";
-                    var curIndex = PolygonRegistry.SelectedIndex;
-                    var thisP = PolygonRegistry.Items[curIndex] as PolygonRegistry;
+                    var thisP = btn.DataContext as PolygonRegistry;
                     var thisM = thisP.MeshObj.material as MeshBasicMaterial;
                     thisM.isDisplayed = true;
                 }
                 else if (btn.Content.ToString() == "Displayed")
                 {
                     btn.Content = "Display";
-                    var curIndex = PolygonRegistry.SelectedIndex;
-                    var thisP = PolygonRegistry.Items[curIndex] as PolygonRegistry;
+                    var thisP = btn.DataContext as PolygonRegistry;
                     var thisM = thisP.MeshObj.material as MeshBasicMaterial;
                     thisM.isDisplayed = false;
                 }
                 PolygonRegistry.CancelEdit();
                 PolygonRegistry.Items.Refresh();
-                PolygonRegistry.ScrollIntoView(PolygonRegistry.Items[PolygonRegistry.SelectedIndex]);
+                PolygonRegistry.ScrollIntoView(btn.DataContext);
             }
             catch
             {

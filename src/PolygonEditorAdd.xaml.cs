@@ -442,8 +442,7 @@ namespace _3dVectorDrawer
             {
                 selButton.Content = "Selected";
 
-                int index = PolygonRegistry.SelectedIndex;
-                var thisP = PolygonRegistry.Items[index] as PolygonRegistry;
+                var thisP = selButton.DataContext as PolygonRegistry;
                 var thisMaterial = thisP.MeshObj.material as MeshBasicMaterial;
                 thisMaterial.isSelected = true;
             }
@@ -451,15 +450,14 @@ namespace _3dVectorDrawer
             {
                 selButton.Content = "Select";
 
-                int index = PolygonRegistry.SelectedIndex;
-                var thisP = PolygonRegistry.Items[index] as PolygonRegistry;
+                var thisP = selButton.DataContext as PolygonRegistry;
                 var thisMaterial = thisP.MeshObj.material as MeshBasicMaterial;
                 thisMaterial.isSelected = false;
             }
 
             PolygonRegistry.CancelEdit();
             PolygonRegistry.Items.Refresh();
-            PolygonRegistry.ScrollIntoView(PolygonRegistry.Items[PolygonRegistry.SelectedIndex]);
+            PolygonRegistry.ScrollIntoView(selButton.DataContext);
         }
 
         /// <summary>
@@ -1145,8 +1143,7 @@ namespace _3dVectorDrawer
                 {
                     selButton.Content = "Displayed";
 
-                    int index = PolygonRegistry.SelectedIndex;
-                    var thisP = PolygonRegistry.Items[index] as PolygonRegistry;
+                    var thisP = selButton.DataContext as PolygonRegistry;
                     var thisMaterial = thisP.MeshObj.material as MeshBasicMaterial;
                     thisMaterial.isDisplayed = true;
                 }
@@ -1154,15 +1151,14 @@ namespace _3dVectorDrawer
                 {
                     selButton.Content = "Display";
 
-                    int index = PolygonRegistry.SelectedIndex;
-                    var thisP = PolygonRegistry.Items[index] as PolygonRegistry;
+                    var thisP = selButton.DataContext as PolygonRegistry;
                     var thisMaterial = thisP.MeshObj.material as MeshBasicMaterial;
                     thisMaterial.isDisplayed = false;
                 }
 
                 PolygonRegistry.CancelEdit();
                 PolygonRegistry.Items.Refresh();
-                PolygonRegistry.ScrollIntoView(PolygonRegistry.Items[PolygonRegistry.SelectedIndex]);
+                PolygonRegistry.ScrollIntoView(selButton.DataContext);
             }
             catch
             {

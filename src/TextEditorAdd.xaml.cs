@@ -211,23 +211,21 @@ namespace _3dVectorDrawer
             if (btn.Content.ToString() == "Select")
             {
                 btn.Content = "Selected"; // Toggle text
-                int t = TextRegistry.SelectedIndex; // Index of selected text registry object
-                TextRegistry tr = (TextRegistry)TextRegistry.Items[t];
-                LineBasicMaterial mat = (LineBasicMaterial)tr.MeshObj.material;
+                TextRegistry tr = (TextRegistry)btn.DataContext;
+                Material mat = tr.MeshObj.material;
                 mat.isSelected = true;
             }
             else if (btn.Content.ToString() == "Selected")
             {
                 btn.Content = "Select"; // Toggle text
-                int t = TextRegistry.SelectedIndex; // Index of selected text registry object
-                TextRegistry tr = (TextRegistry)TextRegistry.Items[t];
-                LineBasicMaterial mat = (LineBasicMaterial)tr.MeshObj.material;
+                TextRegistry tr = (TextRegistry)btn.DataContext;
+                Material mat = tr.MeshObj.material;
                 mat.isSelected = false;
             }
 
             TextRegistry.CancelEdit();
             TextRegistry.Items.Refresh();
-            TextRegistry.ScrollIntoView(TextRegistry.Items[TextRegistry.SelectedIndex]);
+            TextRegistry.ScrollIntoView(btn.DataContext);
         }
 
         private void SelectBtn_Click2(object sender, RoutedEventArgs e)
@@ -482,23 +480,21 @@ namespace _3dVectorDrawer
             if (btn.Content.ToString() == "Display")
             {
                 btn.Content = "Displayed"; // Toggle text
-                int t = TextRegistry.SelectedIndex; // Index of selected text registry object
-                TextRegistry tr = (TextRegistry)TextRegistry.Items[t];
-                LineBasicMaterial mat = (LineBasicMaterial)tr.MeshObj.material;
+                TextRegistry tr = (TextRegistry)btn.DataContext;
+                Material mat = tr.MeshObj.material;
                 mat.isDisplayed = true;
             }
             else if (btn.Content.ToString() == "Displayed")
             {
                 btn.Content = "Display"; // Toggle text
-                int t = TextRegistry.SelectedIndex; // Index of selected text registry object
-                TextRegistry tr = (TextRegistry)TextRegistry.Items[t];
-                LineBasicMaterial mat = (LineBasicMaterial)tr.MeshObj.material;
+                TextRegistry tr = (TextRegistry)btn.DataContext;
+                Material mat = tr.MeshObj.material;
                 mat.isDisplayed = false;
             }
 
             TextRegistry.CancelEdit();
             TextRegistry.Items.Refresh();
-            TextRegistry.ScrollIntoView(TextRegistry.Items[TextRegistry.SelectedIndex]);
+            TextRegistry.ScrollIntoView(btn.DataContext);
         }
 
         private void opt_close_Click(object sender, RoutedEventArgs e)
