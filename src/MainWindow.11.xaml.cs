@@ -51,13 +51,13 @@ namespace _3dVectorDrawer
                     // divided by 255 to give 0..1, in R,G,B,A order. For example, R=255, G=128,
                     // B=0, A=255 is written as "1,0.501960784313725,0,1".
                     double[] rc = { ((SolidColorBrush)canvas_draw.Background).Color.R / 255d, ((SolidColorBrush)canvas_draw.Background).Color.G / 255d, ((SolidColorBrush)canvas_draw.Background).Color.B / 255d, ((SolidColorBrush)canvas_draw.Background).Color.A / 255d };
-                    img.Value = rc[0] + "," + rc[1] + "," + rc[2] + "," + rc[3];
+                    img.Value = InvariantList(rc[0], rc[1], rc[2], rc[3]);
                     nodeMain.Attributes.Append(img);
                     XmlAttribute iac = doc.CreateAttribute("axisColor");
                     // The axis colour uses the same 0..1 scaling and R,G,B,A order as the
                     // background.
                     double[] rA = { thisW.m_axis_color.R / 255d, thisW.m_axis_color.G / 255d, thisW.m_axis_color.B / 255d, thisW.m_axis_color.A / 255d };
-                    iac.Value = rA[0] + "," + rA[1] + "," + rA[2] + "," + rA[3];
+                    iac.Value = InvariantList(rA[0], rA[1], rA[2], rA[3]);
                     nodeMain.Attributes.Append(iac);
                     XmlAttribute ifs = doc.CreateAttribute("fullscreen");
                     // The full-screen flag is stored as 1 or 0, not as True/False.
@@ -82,7 +82,7 @@ namespace _3dVectorDrawer
                         iln.Value = LnReg.LineId.ToString();
                         node.Attributes.Append(iln);
                         XmlAttribute ilax = doc.CreateAttribute("axis");
-                        ilax.Value = LnReg.axis.x + "," + LnReg.axis.y + "," + LnReg.axis.z;
+                        ilax.Value = InvariantList(LnReg.axis.x, LnReg.axis.y, LnReg.axis.z);
                         node.Attributes.Append(ilax);
                         XmlAttribute ilhet = doc.CreateAttribute("height");
                         ilhet.Value = LnReg.Height.ToString();
@@ -90,13 +90,13 @@ namespace _3dVectorDrawer
                         // The attribute name gives the field order: start point x,y,z, then end
                         // point x,y,z.
                         XmlAttribute ilposxyz = doc.CreateAttribute("x1y1z1x2y2z2");
-                        ilposxyz.Value = LnReg.PosX1 + "," + LnReg.PosY1 + "," + LnReg.PosZ1 + "," + LnReg.PosX2 + "," + LnReg.PosY2 + "," + LnReg.PosZ2;
+                        ilposxyz.Value = InvariantList(LnReg.PosX1, LnReg.PosY1, LnReg.PosZ1, LnReg.PosX2, LnReg.PosY2, LnReg.PosZ2);
                         node.Attributes.Append(ilposxyz);
 
                         //Geometry of line
                         XmlNode geo = doc.CreateElement("geometry");
                         XmlAttribute iposxyz = doc.CreateAttribute("position");
-                        iposxyz.Value = LnReg.LineObj.position.x + "," + LnReg.LineObj.position.y + "," + LnReg.LineObj.position.z;
+                        iposxyz.Value = InvariantList(LnReg.LineObj.position.x, LnReg.LineObj.position.y, LnReg.LineObj.position.z);
                         geo.Attributes.Append(iposxyz);
 
                         //Vertices of line
@@ -105,7 +105,7 @@ namespace _3dVectorDrawer
                         {
                             XmlNode geovet = doc.CreateElement("vertex");
                             XmlAttribute ivet = doc.CreateAttribute("coordinates");
-                            ivet.Value = vet.x + "," + vet.y + "," + vet.z;
+                            ivet.Value = InvariantList(vet.x, vet.y, vet.z);
                             geovet.Attributes.Append(ivet);
                             vetx.AppendChild(geovet);
                         }
@@ -147,7 +147,7 @@ namespace _3dVectorDrawer
                         //Material of line
                         XmlNode mat = doc.CreateElement("material");
                         XmlAttribute icolor = doc.CreateAttribute("color");
-                        icolor.Value = LnReg.LineObj.material.color.r + "," + LnReg.LineObj.material.color.g + "," + LnReg.LineObj.material.color.b + "," + LnReg.LineObj.material.color.a;
+                        icolor.Value = InvariantList(LnReg.LineObj.material.color.r, LnReg.LineObj.material.color.g, LnReg.LineObj.material.color.b, LnReg.LineObj.material.color.a);
                         mat.Attributes.Append(icolor);
                         XmlAttribute ithickness = doc.CreateAttribute("thickness");
                         // Line thickness is read through LineBasicMaterial, so a line's material
@@ -181,7 +181,7 @@ namespace _3dVectorDrawer
                         ipln.Value = PlReg.PolygonId.ToString();
                         node.Attributes.Append(ipln);
                         XmlAttribute iplax = doc.CreateAttribute("axis");
-                        iplax.Value = PlReg.axis.x + "," + PlReg.axis.y + "," + PlReg.axis.z;
+                        iplax.Value = InvariantList(PlReg.axis.x, PlReg.axis.y, PlReg.axis.z);
                         node.Attributes.Append(iplax);
                         XmlAttribute iplhet = doc.CreateAttribute("height");
                         iplhet.Value = PlReg.Height.ToString();
@@ -189,13 +189,13 @@ namespace _3dVectorDrawer
                         // Four corner points in the order x1,y1,z1 … x4,y4,z4, giving twelve
                         // comma-separated numbers.
                         XmlAttribute iplposxyz = doc.CreateAttribute("x1y1z1x2y2z2x3y3z3x4y4z4");
-                        iplposxyz.Value = PlReg.PosX1 + "," + PlReg.PosY1 + "," + PlReg.PosZ1 + "," + PlReg.PosX2 + "," + PlReg.PosY2 + "," + PlReg.PosZ2 + "," + PlReg.PosX3 + "," + PlReg.PosY3 + "," + PlReg.PosZ3 + "," + PlReg.PosX4 + "," + PlReg.PosY4 + "," + PlReg.PosZ4;
+                        iplposxyz.Value = InvariantList(PlReg.PosX1, PlReg.PosY1, PlReg.PosZ1, PlReg.PosX2, PlReg.PosY2, PlReg.PosZ2, PlReg.PosX3, PlReg.PosY3, PlReg.PosZ3, PlReg.PosX4, PlReg.PosY4, PlReg.PosZ4);
                         node.Attributes.Append(iplposxyz);
 
                         //Geometry of polygon
                         XmlNode geo = doc.CreateElement("geometry");
                         XmlAttribute iposxyz = doc.CreateAttribute("position");
-                        iposxyz.Value = PlReg.MeshObj.position.x + "," + PlReg.MeshObj.position.y + "," + PlReg.MeshObj.position.z;
+                        iposxyz.Value = InvariantList(PlReg.MeshObj.position.x, PlReg.MeshObj.position.y, PlReg.MeshObj.position.z);
                         geo.Attributes.Append(iposxyz);
                         XmlAttribute ifaceType = doc.CreateAttribute("faceType");
                         // The face type string is written exactly as PlReg.Face holds it.
@@ -208,7 +208,7 @@ namespace _3dVectorDrawer
                         {
                             XmlNode geovet = doc.CreateElement("vertex");
                             XmlAttribute ivet = doc.CreateAttribute("coordinates");
-                            ivet.Value = vet.x + "," + vet.y + "," + vet.z;
+                            ivet.Value = InvariantList(vet.x, vet.y, vet.z);
                             geovet.Attributes.Append(ivet);
                             vetx.AppendChild(geovet);
                         }
@@ -241,7 +241,7 @@ namespace _3dVectorDrawer
                                 // Each UV is written as "face~u,v". For example, the second corner
                                 // of face 2 with u=0.5, v=1 gives "2~0.5,1". Every corner of the
                                 // same face shares the same prefix.
-                                iuvs.Value = i + "~" + ((UV)uvItem).u + "," + ((UV)uvItem).v;
+                                iuvs.Value = i + "~" + InvariantList(((UV)uvItem).u, ((UV)uvItem).v);
                                 uvnd.Attributes.Append(iuvs);
                                 uvsx.AppendChild(uvnd);
                             }
@@ -257,7 +257,7 @@ namespace _3dVectorDrawer
                         XmlAttribute icolor = doc.CreateAttribute("color");
                         // Material colour components are written as the material stores them, with
                         // no 255 scaling, unlike the canvas colours.
-                        icolor.Value = PlReg.MeshObj.material.color.r + "," + PlReg.MeshObj.material.color.g + "," + PlReg.MeshObj.material.color.b + "," + PlReg.MeshObj.material.color.a;
+                        icolor.Value = InvariantList(PlReg.MeshObj.material.color.r, PlReg.MeshObj.material.color.g, PlReg.MeshObj.material.color.b, PlReg.MeshObj.material.color.a);
                         mat.Attributes.Append(icolor);
                         XmlAttribute iopacity = doc.CreateAttribute("opacity");
                         iopacity.Value = PlReg.MeshObj.material.opacity.ToString();
@@ -273,7 +273,7 @@ namespace _3dVectorDrawer
                         // The map's UVApply pairs are joined as "u,v~u,v~…". For example, (0,0)
                         // and (1,0.5) become "0,0~1,0.5". Without a map the attribute is present
                         // but empty.
-                        iuvaply.Value = (PlReg.MeshObj.material.map != null) ? (String.Join("~", PlReg.MeshObj.material.map.UVApply.Select(lin => lin.u + "," + lin.v))) : "";
+                        iuvaply.Value = (PlReg.MeshObj.material.map != null) ? (String.Join("~", PlReg.MeshObj.material.map.UVApply.Select(lin => InvariantList(lin.u, lin.v)))) : "";
                         mat.Attributes.Append(iuvaply);
 
                         //Append material to node
@@ -299,7 +299,7 @@ namespace _3dVectorDrawer
                         itxtid.Value = TxtReg.TextId.ToString();
                         node.Attributes.Append(itxtid);
                         XmlAttribute itxtax = doc.CreateAttribute("axis");
-                        itxtax.Value = TxtReg.axis.x + "," + TxtReg.axis.y + "," + TxtReg.axis.z;
+                        itxtax.Value = InvariantList(TxtReg.axis.x, TxtReg.axis.y, TxtReg.axis.z);
                         node.Attributes.Append(itxtax);
                         XmlAttribute ilhet = doc.CreateAttribute("height");
                         ilhet.Value = TxtReg.Height.ToString();
@@ -307,13 +307,13 @@ namespace _3dVectorDrawer
                         // Texts and lights keep a single anchor point, so only x1,y1,z1 are
                         // written.
                         XmlAttribute itxtposxyz = doc.CreateAttribute("x1y1z1");
-                        itxtposxyz.Value = TxtReg.PosX1 + "," + TxtReg.PosY1 + "," + TxtReg.PosZ1;
+                        itxtposxyz.Value = InvariantList(TxtReg.PosX1, TxtReg.PosY1, TxtReg.PosZ1);
                         node.Attributes.Append(itxtposxyz);
 
                         //Geometry of text
                         XmlNode geo = doc.CreateElement("geometry");
                         XmlAttribute iposxyz = doc.CreateAttribute("position");
-                        iposxyz.Value = TxtReg.MeshObj.position.x + "," + TxtReg.MeshObj.position.y + "," + TxtReg.MeshObj.position.z;
+                        iposxyz.Value = InvariantList(TxtReg.MeshObj.position.x, TxtReg.MeshObj.position.y, TxtReg.MeshObj.position.z);
                         geo.Attributes.Append(iposxyz);
 
                         //Append geometry to node
@@ -322,7 +322,7 @@ namespace _3dVectorDrawer
                         //Material of text
                         XmlNode mat = doc.CreateElement("material");
                         XmlAttribute icolor = doc.CreateAttribute("color");
-                        icolor.Value = TxtReg.MeshObj.material.color.r + "," + TxtReg.MeshObj.material.color.g + "," + TxtReg.MeshObj.material.color.b + "," + TxtReg.MeshObj.material.color.a;
+                        icolor.Value = InvariantList(TxtReg.MeshObj.material.color.r, TxtReg.MeshObj.material.color.g, TxtReg.MeshObj.material.color.b, TxtReg.MeshObj.material.color.a);
                         mat.Attributes.Append(icolor);
                         XmlAttribute ithickness = doc.CreateAttribute("textSize");
                         // Text size, label and overlay are read through MeshBasicMaterial, so a
@@ -365,19 +365,19 @@ namespace _3dVectorDrawer
                         ilgtid.Value = lgtReg.LightId.ToString();
                         node.Attributes.Append(ilgtid);
                         XmlAttribute ilgtax = doc.CreateAttribute("axis");
-                        ilgtax.Value = lgtReg.axis.x + "," + lgtReg.axis.y + "," + lgtReg.axis.z;
+                        ilgtax.Value = InvariantList(lgtReg.axis.x, lgtReg.axis.y, lgtReg.axis.z);
                         node.Attributes.Append(ilgtax);
                         XmlAttribute ilhet = doc.CreateAttribute("height");
                         ilhet.Value = lgtReg.Height.ToString();
                         node.Attributes.Append(ilhet);
                         XmlAttribute iposxyz = doc.CreateAttribute("x1y1z1");
-                        iposxyz.Value = lgtReg.PosX1 + "," + lgtReg.PosY1 + "," + lgtReg.PosZ1;
+                        iposxyz.Value = InvariantList(lgtReg.PosX1, lgtReg.PosY1, lgtReg.PosZ1);
                         node.Attributes.Append(iposxyz);
 
                         //Geometry of light
                         XmlNode geo = doc.CreateElement("geometry");
                         XmlAttribute iposition = doc.CreateAttribute("position");
-                        iposition.Value = lgtReg.MeshObj.position.x + "," + lgtReg.MeshObj.position.y + "," + lgtReg.MeshObj.position.z;
+                        iposition.Value = InvariantList(lgtReg.MeshObj.position.x, lgtReg.MeshObj.position.y, lgtReg.MeshObj.position.z);
                         geo.Attributes.Append(iposition);
 
                         //Append geometry to node
@@ -386,7 +386,7 @@ namespace _3dVectorDrawer
                         //Material of light
                         XmlNode mat = doc.CreateElement("material");
                         XmlAttribute icolor = doc.CreateAttribute("color");
-                        icolor.Value = lgtReg.MeshObj.material.color.r + "," + lgtReg.MeshObj.material.color.g + "," + lgtReg.MeshObj.material.color.b + "," + lgtReg.MeshObj.material.color.a;
+                        icolor.Value = InvariantList(lgtReg.MeshObj.material.color.r, lgtReg.MeshObj.material.color.g, lgtReg.MeshObj.material.color.b, lgtReg.MeshObj.material.color.a);
                         mat.Attributes.Append(icolor);
                         XmlAttribute iopacity = doc.CreateAttribute("opacity");
                         iopacity.Value = lgtReg.MeshObj.material.opacity.ToString();
