@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -60,17 +61,17 @@ namespace _3dVectorDrawer
 
                 String[] szarrBColor = sBackgroundColor.Split(',');
                 Color bgShade = new Color();
-                bgShade.r = Convert.ToDouble(szarrBColor[0]);
-                bgShade.g = Convert.ToDouble(szarrBColor[1]);
-                bgShade.b = Convert.ToDouble(szarrBColor[2]);
-                bgShade.a = Convert.ToDouble(szarrBColor[3]);
+                bgShade.r = Convert.ToDouble(szarrBColor[0], CultureInfo.InvariantCulture);
+                bgShade.g = Convert.ToDouble(szarrBColor[1], CultureInfo.InvariantCulture);
+                bgShade.b = Convert.ToDouble(szarrBColor[2], CultureInfo.InvariantCulture);
+                bgShade.a = Convert.ToDouble(szarrBColor[3], CultureInfo.InvariantCulture);
 
                 String[] szarrACColor = sAxisColor.Split(',');
                 Color xAxisShade = new Color();
-                xAxisShade.r = Convert.ToDouble(szarrACColor[0]);
-                xAxisShade.g = Convert.ToDouble(szarrACColor[1]);
-                xAxisShade.b = Convert.ToDouble(szarrACColor[2]);
-                xAxisShade.a = Convert.ToDouble(szarrACColor[3]);
+                xAxisShade.r = Convert.ToDouble(szarrACColor[0], CultureInfo.InvariantCulture);
+                xAxisShade.g = Convert.ToDouble(szarrACColor[1], CultureInfo.InvariantCulture);
+                xAxisShade.b = Convert.ToDouble(szarrACColor[2], CultureInfo.InvariantCulture);
+                xAxisShade.a = Convert.ToDouble(szarrACColor[3], CultureInfo.InvariantCulture);
 
                 // Tear down the previous session before building a new one. The click handler is
                 // unhooked so the old canvas holds no reference back to this window.
@@ -267,17 +268,17 @@ namespace _3dVectorDrawer
                         String[] szarrVertex = sVertex.Split(',');
                         // Each vertex is "x,y,z". A line needs at least two vertices, because
                         // vertices[1] is written below.
-                        geometry2.AddVertex(new Vector3(Convert.ToDouble(szarrVertex[0]), Convert.ToDouble(szarrVertex[1]), Convert.ToDouble(szarrVertex[2])));
+                        geometry2.AddVertex(new Vector3(Convert.ToDouble(szarrVertex[0], CultureInfo.InvariantCulture), Convert.ToDouble(szarrVertex[1], CultureInfo.InvariantCulture), Convert.ToDouble(szarrVertex[2], CultureInfo.InvariantCulture)));
                     }
 
                     // Line basic material
                     Parameter parameter = new Parameter();
                     LineBasicMaterial material2 = new LineBasicMaterial(parameter);
                     material2.color = new Color();
-                    material2.color.r = Convert.ToDouble(szarrMatColor[0]);
-                    material2.color.g = Convert.ToDouble(szarrMatColor[1]);
-                    material2.color.b = Convert.ToDouble(szarrMatColor[2]);
-                    material2.color.a = Convert.ToDouble(szarrMatColor[3]);
+                    material2.color.r = Convert.ToDouble(szarrMatColor[0], CultureInfo.InvariantCulture);
+                    material2.color.g = Convert.ToDouble(szarrMatColor[1], CultureInfo.InvariantCulture);
+                    material2.color.b = Convert.ToDouble(szarrMatColor[2], CultureInfo.InvariantCulture);
+                    material2.color.a = Convert.ToDouble(szarrMatColor[3], CultureInfo.InvariantCulture);
 
                     // A stored thickness of 0 is drawn as width 1, so a line is never invisible.
                     material2.linewidth = (Convert.ToDouble(mat_shading) == 0) ? 1 : Convert.ToDouble(mat_shading);
@@ -286,17 +287,17 @@ namespace _3dVectorDrawer
                     Line line = new Line(geometry2, material2);
                     line.material.groupId = Convert.ToInt32(mat_groupId);
                     line.position = new Vector3(
-                        Convert.ToDouble(line_geometry),
-                        Convert.ToDouble(line_geometry1),
-                        Convert.ToDouble(line_geometry2));
+                        Convert.ToDouble(line_geometry, CultureInfo.InvariantCulture),
+                        Convert.ToDouble(line_geometry1, CultureInfo.InvariantCulture),
+                        Convert.ToDouble(line_geometry2, CultureInfo.InvariantCulture));
 
                     // The registry height is the object's y plus the world's current height
                     // offset.
                     LineRegistry lr = new LineRegistry(line.position.y + thisW.height_curr, line, thisW.Axis_master.position);
 
-                    double r_pos_x1 = Convert.ToDouble(pos_x1);
-                    double r_pos_y1 = Convert.ToDouble(pos_y1);
-                    double r_pos_z1 = Convert.ToDouble(pos_z1);
+                    double r_pos_x1 = Convert.ToDouble(pos_x1, CultureInfo.InvariantCulture);
+                    double r_pos_y1 = Convert.ToDouble(pos_y1, CultureInfo.InvariantCulture);
+                    double r_pos_z1 = Convert.ToDouble(pos_z1, CultureInfo.InvariantCulture);
 
                     double x = r_pos_x1, y = thisW.height_curr, _y= r_pos_y1, z = r_pos_z1;
                     // This converts a stored point to scene coordinates relative to the axis: x is
@@ -323,9 +324,9 @@ namespace _3dVectorDrawer
                     lr.PosZ1 = r_pos_z1;
                     lr.Height = (lr.LineObj.position.y + thisW.height_curr);
 
-                    double r_pos_x2 = Convert.ToDouble(pos_x2);
-                    double r_pos_y2 = Convert.ToDouble(pos_y2);
-                    double r_pos_z2 = Convert.ToDouble(pos_z2);
+                    double r_pos_x2 = Convert.ToDouble(pos_x2, CultureInfo.InvariantCulture);
+                    double r_pos_y2 = Convert.ToDouble(pos_y2, CultureInfo.InvariantCulture);
+                    double r_pos_z2 = Convert.ToDouble(pos_z2, CultureInfo.InvariantCulture);
 
                     double _x = r_pos_x2, _y2 = thisW.height_curr ,_y1 = r_pos_y2, _z = r_pos_z2;
                     double _dX = thisW.Axis_master.position.x - _x, _dY = _y1 - _y2, _dZ = _z - thisW.Axis_master.position.z;
@@ -433,7 +434,7 @@ namespace _3dVectorDrawer
                     {
                         string sVertex = item;
                         String[] szarrVertex = sVertex.Split(',');
-                        geometry2.AddVertex(new Vector3(Convert.ToDouble(szarrVertex[0]), Convert.ToDouble(szarrVertex[1]), Convert.ToDouble(szarrVertex[2])));
+                        geometry2.AddVertex(new Vector3(Convert.ToDouble(szarrVertex[0], CultureInfo.InvariantCulture), Convert.ToDouble(szarrVertex[1], CultureInfo.InvariantCulture), Convert.ToDouble(szarrVertex[2], CultureInfo.InvariantCulture)));
                     }
                     int poly_side = 0;
                     foreach (string item in faceFlagField)
@@ -474,8 +475,8 @@ namespace _3dVectorDrawer
                             string sUVPointsF = f;
                             String[] szarrUVPointsF = sUVPointsF.Split(',');
                             uv_local.Add(new UV(
-                                Convert.ToDouble(szarrUVPointsF[0]),
-                                Convert.ToDouble(szarrUVPointsF[1])
+                                Convert.ToDouble(szarrUVPointsF[0], CultureInfo.InvariantCulture),
+                                Convert.ToDouble(szarrUVPointsF[1], CultureInfo.InvariantCulture)
                             ));
                         }
                     }
@@ -487,7 +488,7 @@ namespace _3dVectorDrawer
                         String[] szarrUVPoints = item.Split('~');
                         string sUVPointsA = szarrUVPoints[1];
                         String[] szarrUVPointsA = sUVPointsA.Split(',');
-                        geometry2.addUv(new UV(Convert.ToDouble(szarrUVPointsA[0]), Convert.ToDouble(szarrUVPointsA[1])), Convert.ToInt16(szarrUVPoints[0]));
+                        geometry2.addUv(new UV(Convert.ToDouble(szarrUVPointsA[0], CultureInfo.InvariantCulture), Convert.ToDouble(szarrUVPointsA[1], CultureInfo.InvariantCulture)), Convert.ToInt16(szarrUVPoints[0]));
                     }
 
                     // Centroids, normals and tangents are computed after all vertices, faces and
@@ -500,10 +501,10 @@ namespace _3dVectorDrawer
                     Parameter parameter = new Parameter();
                     MeshBasicMaterial material2 = new MeshBasicMaterial(parameter);
                     material2.color = new Color();
-                    material2.color.r = Convert.ToDouble(szarrMatColor[0]);
-                    material2.color.g = Convert.ToDouble(szarrMatColor[1]);
-                    material2.color.b = Convert.ToDouble(szarrMatColor[2]);
-                    material2.color.a = Convert.ToDouble(szarrMatColor[3]);
+                    material2.color.r = Convert.ToDouble(szarrMatColor[0], CultureInfo.InvariantCulture);
+                    material2.color.g = Convert.ToDouble(szarrMatColor[1], CultureInfo.InvariantCulture);
+                    material2.color.b = Convert.ToDouble(szarrMatColor[2], CultureInfo.InvariantCulture);
+                    material2.color.a = Convert.ToDouble(szarrMatColor[3], CultureInfo.InvariantCulture);
 
                     material2.opacity = Convert.ToDouble(mat_opacity);
 
@@ -538,16 +539,16 @@ namespace _3dVectorDrawer
                     Mesh mesh = new Mesh(geometry2, material2);
                     mesh.material.groupId = Convert.ToInt32(mat_groupId);
                     mesh.position = new Vector3(
-                        Convert.ToDouble(poly_geometry),
-                        Convert.ToDouble(poly_geometry1),
-                        Convert.ToDouble(poly_geometry2));
+                        Convert.ToDouble(poly_geometry, CultureInfo.InvariantCulture),
+                        Convert.ToDouble(poly_geometry1, CultureInfo.InvariantCulture),
+                        Convert.ToDouble(poly_geometry2, CultureInfo.InvariantCulture));
 
                     //load return data into polygon registry instance
                     PolygonRegistry sr = new PolygonRegistry(mesh.position.y + thisW.height_curr, mesh, thisW.Axis_master.position);
 
-                    double r_pos_x1 = Convert.ToDouble(pos_x1);
-                    double r_pos_y1 = Convert.ToDouble(pos_y1);
-                    double r_pos_z1 = Convert.ToDouble(pos_z1);
+                    double r_pos_x1 = Convert.ToDouble(pos_x1, CultureInfo.InvariantCulture);
+                    double r_pos_y1 = Convert.ToDouble(pos_y1, CultureInfo.InvariantCulture);
+                    double r_pos_z1 = Convert.ToDouble(pos_z1, CultureInfo.InvariantCulture);
 
                     double x = r_pos_x1, y = thisW.height_curr, _y = r_pos_y1, z = r_pos_z1;
                     double dX = thisW.Axis_master.position.x - x, dY = _y - y, dZ = z - thisW.Axis_master.position.z;
@@ -566,9 +567,9 @@ namespace _3dVectorDrawer
                     sr.PosZ1 = r_pos_z1;
                     sr.Height = (sr.MeshObj.position.y + thisW.height_curr);
 
-                    double r_pos_x2 = Convert.ToDouble(pos_x2);
-                    double r_pos_y2 = Convert.ToDouble(pos_y2);
-                    double r_pos_z2 = Convert.ToDouble(pos_z2);
+                    double r_pos_x2 = Convert.ToDouble(pos_x2, CultureInfo.InvariantCulture);
+                    double r_pos_y2 = Convert.ToDouble(pos_y2, CultureInfo.InvariantCulture);
+                    double r_pos_z2 = Convert.ToDouble(pos_z2, CultureInfo.InvariantCulture);
 
                     double _x = r_pos_x2, _y2 = thisW.height_curr, _y1 = r_pos_y2, _z = r_pos_z2;
                     double _dX = thisW.Axis_master.position.x - _x, _dY = _y1 - _y2, _dZ = _z - thisW.Axis_master.position.z;
@@ -583,9 +584,9 @@ namespace _3dVectorDrawer
                     sr.PosZ2 = r_pos_z2;
                     sr.Height = (sr.MeshObj.position.y + thisW.height_curr);
 
-                    double r_pos_x3 = Convert.ToDouble(pos_x3);
-                    double r_pos_y3 = Convert.ToDouble(pos_y3);
-                    double r_pos_z3 = Convert.ToDouble(pos_z3);
+                    double r_pos_x3 = Convert.ToDouble(pos_x3, CultureInfo.InvariantCulture);
+                    double r_pos_y3 = Convert.ToDouble(pos_y3, CultureInfo.InvariantCulture);
+                    double r_pos_z3 = Convert.ToDouble(pos_z3, CultureInfo.InvariantCulture);
 
                     double __x = r_pos_x3, __y2 = thisW.height_curr, __y1 = r_pos_y3, __z = r_pos_z3;
                     double __dX = thisW.Axis_master.position.x - __x, __dY = __y1 - __y2, __dZ = __z - thisW.Axis_master.position.z;
@@ -602,9 +603,9 @@ namespace _3dVectorDrawer
                     // triangles, the last three stored numbers are ignored.
                     if (sr.SideSelected == 4)
                     {
-                        double r_pos_x4 = Convert.ToDouble(pos_x4);
-                        double r_pos_y4 = Convert.ToDouble(pos_y4);
-                        double r_pos_z4 = Convert.ToDouble(pos_z4);
+                        double r_pos_x4 = Convert.ToDouble(pos_x4, CultureInfo.InvariantCulture);
+                        double r_pos_y4 = Convert.ToDouble(pos_y4, CultureInfo.InvariantCulture);
+                        double r_pos_z4 = Convert.ToDouble(pos_z4, CultureInfo.InvariantCulture);
 
                         double ___x = r_pos_x4, ___y2 = thisW.height_curr, ___y1 = r_pos_y4, ___z = r_pos_z4;
                         double ___dX = thisW.Axis_master.position.x - ___x, ___dY = ___y1 - ___y2, ___dZ = ___z - thisW.Axis_master.position.z;
@@ -675,10 +676,10 @@ namespace _3dVectorDrawer
                     Parameter parameter = new Parameter();
                     MeshBasicMaterial material2 = new MeshBasicMaterial(parameter);
                     material2.color = new Color();
-                    material2.color.r = Convert.ToDouble(szarrMatColor[0]);
-                    material2.color.g = Convert.ToDouble(szarrMatColor[1]);
-                    material2.color.b = Convert.ToDouble(szarrMatColor[2]);
-                    material2.color.a = Convert.ToDouble(szarrMatColor[3]);
+                    material2.color.r = Convert.ToDouble(szarrMatColor[0], CultureInfo.InvariantCulture);
+                    material2.color.g = Convert.ToDouble(szarrMatColor[1], CultureInfo.InvariantCulture);
+                    material2.color.b = Convert.ToDouble(szarrMatColor[2], CultureInfo.InvariantCulture);
+                    material2.color.a = Convert.ToDouble(szarrMatColor[3], CultureInfo.InvariantCulture);
                     material2.textSize = Convert.ToDouble(mat_textSize);
                     // The material name "text" marks this mesh as a label.
                     material2.name = "text";
@@ -692,16 +693,16 @@ namespace _3dVectorDrawer
                     Mesh mesh = new Mesh(geometry2, material2);
                     mesh.material.groupId = Convert.ToInt32(mat_groupId);
                     mesh.position = new Vector3(
-                        Convert.ToDouble(poly_geometry),
-                        Convert.ToDouble(poly_geometry1),
-                        Convert.ToDouble(poly_geometry2));
+                        Convert.ToDouble(poly_geometry, CultureInfo.InvariantCulture),
+                        Convert.ToDouble(poly_geometry1, CultureInfo.InvariantCulture),
+                        Convert.ToDouble(poly_geometry2, CultureInfo.InvariantCulture));
 
                     //load return data into text registry instance
                     TextRegistry tr = new TextRegistry(mesh.position.y + thisW.height_curr, mat_text, mesh, thisW.Axis_master.position);
 
-                    double r_pos_x1 = Convert.ToDouble(pos_x1);
-                    double r_pos_y1 = Convert.ToDouble(pos_y1);
-                    double r_pos_z1 = Convert.ToDouble(pos_z1);
+                    double r_pos_x1 = Convert.ToDouble(pos_x1, CultureInfo.InvariantCulture);
+                    double r_pos_y1 = Convert.ToDouble(pos_y1, CultureInfo.InvariantCulture);
+                    double r_pos_z1 = Convert.ToDouble(pos_z1, CultureInfo.InvariantCulture);
 
                     double x = r_pos_x1, y = thisW.height_curr, _y = r_pos_y1, z = r_pos_z1;
 
@@ -759,10 +760,10 @@ namespace _3dVectorDrawer
                     // are drawn faint.
                     MeshBasicMaterial material2 = new MeshBasicMaterial(parameter);
                     material2.color = new Color();
-                    material2.color.r = Convert.ToDouble(szarrMatColor[0]);
-                    material2.color.g = Convert.ToDouble(szarrMatColor[1]);
-                    material2.color.b = Convert.ToDouble(szarrMatColor[2]);
-                    material2.color.a = Convert.ToDouble(szarrMatColor[3]);
+                    material2.color.r = Convert.ToDouble(szarrMatColor[0], CultureInfo.InvariantCulture);
+                    material2.color.g = Convert.ToDouble(szarrMatColor[1], CultureInfo.InvariantCulture);
+                    material2.color.b = Convert.ToDouble(szarrMatColor[2], CultureInfo.InvariantCulture);
+                    material2.color.a = Convert.ToDouble(szarrMatColor[3], CultureInfo.InvariantCulture);
                     material2.name = "light";
                     material2.opacity = 0.1;
                     material2.side = Material.Side.FRONT;
@@ -775,16 +776,16 @@ namespace _3dVectorDrawer
                     Mesh mesh = new Mesh(sphere, material2);
                     mesh.material.groupId = Convert.ToInt32(mat_groupId);
                     mesh.position = new Vector3(
-                        Convert.ToDouble(poly_geometry),
-                        Convert.ToDouble(poly_geometry1),
-                        Convert.ToDouble(poly_geometry2));
+                        Convert.ToDouble(poly_geometry, CultureInfo.InvariantCulture),
+                        Convert.ToDouble(poly_geometry1, CultureInfo.InvariantCulture),
+                        Convert.ToDouble(poly_geometry2, CultureInfo.InvariantCulture));
 
                     //load return data into light registry instance
                     LightRegistry lgr = new LightRegistry(mesh.position.y + thisW.height_curr, mesh, thisW.Axis_master.position);
 
-                    double r_pos_x1 = Convert.ToDouble(pos_x1);
-                    double r_pos_y1 = Convert.ToDouble(pos_y1);
-                    double r_pos_z1 = Convert.ToDouble(pos_z1);
+                    double r_pos_x1 = Convert.ToDouble(pos_x1, CultureInfo.InvariantCulture);
+                    double r_pos_y1 = Convert.ToDouble(pos_y1, CultureInfo.InvariantCulture);
+                    double r_pos_z1 = Convert.ToDouble(pos_z1, CultureInfo.InvariantCulture);
 
                     double x = r_pos_x1, y = thisW.height_curr, _y = r_pos_y1, z = r_pos_z1;
 
