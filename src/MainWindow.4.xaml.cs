@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -459,13 +460,13 @@ namespace _3dVectorDrawer
                     {
                         LineObj l1 = new LineObj();
                         l1.lineId = lineItem.LineId;
-                        // Coordinates are joined with commas using the current culture's number
-                        // format. A culture that uses commas as decimal separators would make this
-                        // list ambiguous.
-                        l1.vertices = lineItem.PosX1 + "," + lineItem.PosY1 + "," + lineItem.PosZ1 + "," + lineItem.PosX2 + "," + lineItem.PosY2 + "," + lineItem.PosZ2;
+                        // Coordinates are joined with commas using invariant number formatting, so
+                        // a culture that uses commas as decimal separators cannot make this list
+                        // ambiguous.
+                        l1.vertices = InvariantList(lineItem.PosX1, lineItem.PosY1, lineItem.PosZ1, lineItem.PosX2, lineItem.PosY2, lineItem.PosZ2);
                         // Alpha is stored as a fraction and scaled by 255 to match the 0 to 255
                         // RGB text. For example, 0.5 becomes 127.5, because it is not rounded.
-                        l1.lineColor = "R" + lineItem.LineObj.material.color.R() + ",G" + lineItem.LineObj.material.color.G() + ",B" + lineItem.LineObj.material.color.B() + ",A" + (lineItem.LineObj.material.color.a * 255);
+                        l1.lineColor = "R" + lineItem.LineObj.material.color.R() + ",G" + lineItem.LineObj.material.color.G() + ",B" + lineItem.LineObj.material.color.B() + ",A" + (lineItem.LineObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
                         // The cast assumes every line uses LineBasicMaterial.
                         l1.thickness = ((LineBasicMaterial)lineItem.LineObj.material).linewidth;
                         l1.groupId = lineItem.GroupId;
@@ -498,18 +499,18 @@ namespace _3dVectorDrawer
                                 // Each UV is tagged with the index of its face, for example
                                 // "[0~0.5,1]". The face counter goes up once per face, not once
                                 // per UV.
-                                uvsList.Add("[" + faceCtr + "~" + ((UV)uv).u + "," + ((UV)uv).v + "]");
+                                uvsList.Add("[" + faceCtr + "~" + InvariantList(((UV)uv).u, ((UV)uv).v) + "]");
                             }
                             faceCtr++;
                         }
 
                         PolygonObj po1 = new PolygonObj();
                         po1.polygonId = polygonItem.PolygonId;
-                        po1.vertices = polygonItem.SideSelected != 3 ? (polygonItem.PosX1 + "," + polygonItem.PosY1 + "," + polygonItem.PosZ1 + "," + polygonItem.PosX2 + "," + polygonItem.PosY2 + "," + polygonItem.PosZ2 + "," + polygonItem.PosX3 + "," + polygonItem.PosY3 + "," + polygonItem.PosZ3 + "," + polygonItem.PosX4 + "," + polygonItem.PosY4 + "," + polygonItem.PosZ4) : (polygonItem.PosX1 + "," + polygonItem.PosY1 + "," + polygonItem.PosZ1 + "," + polygonItem.PosX2 + "," + polygonItem.PosY2 + "," + polygonItem.PosZ2 + "," + polygonItem.PosX3 + "," + polygonItem.PosY3 + "," + polygonItem.PosZ3);
+                        po1.vertices = polygonItem.SideSelected != 3 ? InvariantList(polygonItem.PosX1, polygonItem.PosY1, polygonItem.PosZ1, polygonItem.PosX2, polygonItem.PosY2, polygonItem.PosZ2, polygonItem.PosX3, polygonItem.PosY3, polygonItem.PosZ3, polygonItem.PosX4, polygonItem.PosY4, polygonItem.PosZ4) : InvariantList(polygonItem.PosX1, polygonItem.PosY1, polygonItem.PosZ1, polygonItem.PosX2, polygonItem.PosY2, polygonItem.PosZ2, polygonItem.PosX3, polygonItem.PosY3, polygonItem.PosZ3);
                         po1.faces = string.Join(",", facesList);
                         po1.uvs = string.Join(",", uvsList);
                         po1.faceType = polygonItem.Face;
-                        po1.faceColor = "R" + polygonItem.MeshObj.material.color.R() + ",G" + polygonItem.MeshObj.material.color.G() + ",B" + polygonItem.MeshObj.material.color.B() + ",A" + (polygonItem.MeshObj.material.color.a * 255);
+                        po1.faceColor = "R" + polygonItem.MeshObj.material.color.R() + ",G" + polygonItem.MeshObj.material.color.G() + ",B" + polygonItem.MeshObj.material.color.B() + ",A" + (polygonItem.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
                         po1.opacity = polygonItem.MeshObj.material.opacity;
                         po1.groupId = polygonItem.GroupId;
                         // A TextureId of 0 marks an untextured polygon. uvApply is then an empty
@@ -520,7 +521,7 @@ namespace _3dVectorDrawer
                         {
                             // UVApply pairs are written as "u,v" and joined with "~", for example
                             // "0,0~1,0~1,1".
-                            uvPosList = polygonItem.MeshObj.material.map.UVApply.Select(xl => (xl.u + "," + xl.v)).ToList();
+                            uvPosList = polygonItem.MeshObj.material.map.UVApply.Select(xl => InvariantList(xl.u, xl.v)).ToList();
                         }
                         po1.uvApply = string.Join("~", uvPosList);
 
@@ -536,8 +537,8 @@ namespace _3dVectorDrawer
                     {
                         TextObj to1 = new TextObj();
                         to1.textId = textItem.TextId;
-                        to1.position = textItem.PosX1 + "," + textItem.PosY1 + "," + textItem.PosZ1;
-                        to1.textColor = "R" + textItem.MeshObj.material.color.R() + ",G" + textItem.MeshObj.material.color.G() + ",B" + textItem.MeshObj.material.color.B() + ",A" + (textItem.MeshObj.material.color.a * 255);
+                        to1.position = InvariantList(textItem.PosX1, textItem.PosY1, textItem.PosZ1);
+                        to1.textColor = "R" + textItem.MeshObj.material.color.R() + ",G" + textItem.MeshObj.material.color.G() + ",B" + textItem.MeshObj.material.color.B() + ",A" + (textItem.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
                         to1.text = textItem.Text;
                         to1.textSize = textItem.TextSize;
                         to1.overlay = textItem.MeshObj.material.overlay;
@@ -555,8 +556,8 @@ namespace _3dVectorDrawer
                     {
                         LightObj lo1 = new LightObj();
                         lo1.lightId = lightItem.LightId;
-                        lo1.position = lightItem.PosX1 + "," + lightItem.PosY1 + "," + lightItem.PosZ1;
-                        lo1.lightColor = "R" + lightItem.MeshObj.material.color.R() + ",G" + lightItem.MeshObj.material.color.G() + ",B" + lightItem.MeshObj.material.color.B() + ",A" + (lightItem.MeshObj.material.color.a * 255);
+                        lo1.position = InvariantList(lightItem.PosX1, lightItem.PosY1, lightItem.PosZ1);
+                        lo1.lightColor = "R" + lightItem.MeshObj.material.color.R() + ",G" + lightItem.MeshObj.material.color.G() + ",B" + lightItem.MeshObj.material.color.B() + ",A" + (lightItem.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
                         lo1.groupId = lightItem.GroupId;
 
                         masterJSON.lights.Add(lo1);
