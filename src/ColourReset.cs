@@ -36,7 +36,7 @@ namespace _3dVectorDrawer
 
     /// <summary>
     /// Holds a coordinate or factor box whose background was set to dark orange; ResetColour is
-    /// started on its own thread (MainWindow.8.xaml.cs) and fades the box back.
+    /// started on its own thread (MainWindow.AxisInputsAndDrawingModes.cs) and fades the box back.
     /// </summary>
     public class ColourReset
     {

@@ -13,7 +13,7 @@ namespace Vector_Functions_3D.Tests
             Assert.Equal(z, v.z, 9);
         }
 
-        // The Object 3D rotate job (MainWindow.6.xaml.cs): the geometry turns about its own origin,
+        // The Object 3D rotate job (MainWindow.Object3DRotateAndInputs.cs): the geometry turns about its own origin,
         // the position swings about the pivot by the same quaternion.
         [Fact]
         public void RotationTurnsGeometryInPlaceAndPositionAboutThePivot()
