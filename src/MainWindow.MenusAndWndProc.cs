@@ -321,19 +321,19 @@ namespace _3dVectorDrawer
 
                             // Screen position of the canvas origin; the cursor is compared in
                             // screen pixels, so no window offset is needed here.
-                            var rbStub = canvas_draw.PointToScreen(new Point(0, 0));
+                            var canvasOrigin = canvas_draw.PointToScreen(new Point(0, 0));
                             
                             var mousePosX = System.Windows.Forms.Control.MousePosition.X;
                             var mousePosY = System.Windows.Forms.Control.MousePosition.Y;
 
-                            var tempX = mousePosX - rbStub.X;
-                            var tempY = mousePosY - rbStub.Y;
+                            var tempX = mousePosX - canvasOrigin.X;
+                            var tempY = mousePosY - canvasOrigin.Y;
 
                             // Strict bounds: a click exactly on the canvas edge is not treated as
                             // inside.
-                            if(mousePosX > rbStub.X && mousePosX < rbStub.X + canvas_draw.Width)
+                            if(mousePosX > canvasOrigin.X && mousePosX < canvasOrigin.X + canvas_draw.Width)
                             {
-                                if(mousePosY > rbStub.Y && mousePosY < rbStub.Y + canvas_draw.Height)
+                                if(mousePosY > canvasOrigin.Y && mousePosY < canvasOrigin.Y + canvas_draw.Height)
                                 {
                                     if (this.IsDrawingMode == true && this.DrawingType == DrawType.Line)
                                     {
@@ -495,16 +495,16 @@ namespace _3dVectorDrawer
                         double tempX = this.WindowState == WindowState.Maximized ? 0 : this.Left;
                         double tempY = this.WindowState == WindowState.Maximized ? 0 : this.Top;
                         
-                        Point rbStub = canvas_draw.PointToScreen(new Point(0, 0));
+                        Point canvasOrigin = canvas_draw.PointToScreen(new Point(0, 0));
                         var mousePosX = System.Windows.Forms.Cursor.Position.X;
                         var mousePosY = System.Windows.Forms.Cursor.Position.Y;
 
-                        var tempX2 = mousePosX - rbStub.X;
-                        var tempY2 = mousePosY - rbStub.Y;
+                        var tempX2 = mousePosX - canvasOrigin.X;
+                        var tempY2 = mousePosY - canvasOrigin.Y;
 
-                        if (mousePosX > rbStub.X && mousePosX < rbStub.X + canvas_draw.Width)
+                        if (mousePosX > canvasOrigin.X && mousePosX < canvasOrigin.X + canvas_draw.Width)
                         {
-                            if (mousePosY > rbStub.Y && mousePosY < rbStub.Y + canvas_draw.Height)
+                            if (mousePosY > canvasOrigin.Y && mousePosY < canvasOrigin.Y + canvas_draw.Height)
                             {
                                 // The pointer position is only handed over when the renderer has
                                 // consumed the previous one; while the flag stays set, further
@@ -545,7 +545,7 @@ namespace _3dVectorDrawer
                             
                             MenuWindowInfo mwi = null;
 
-                            System.Windows.Point lStub = new System.Windows.Point(0, 0);
+                            System.Windows.Point labelOrigin = new System.Windows.Point(0, 0);
 
                             List<MenuWindowInfo> menuWindowInfoList;
                             menuWindowInfoList = new List<MenuWindowInfo>()
@@ -562,7 +562,7 @@ namespace _3dVectorDrawer
                                 mwi = thisInfo1;
                                 if (thisItem != null)
                                 {
-                                    lStub = l.PointToScreen(new System.Windows.Point(0, 0));
+                                    labelOrigin = l.PointToScreen(new System.Windows.Point(0, 0));
                                 }
                             }
                             else if (Convert.ToString(l.Content) == "Format")
@@ -570,7 +570,7 @@ namespace _3dVectorDrawer
                                 mwi = thisInfo2;
                                 if (this.thisItem2 != null)
                                 {
-                                    lStub = l.PointToScreen(new System.Windows.Point(0, 0));
+                                    labelOrigin = l.PointToScreen(new System.Windows.Point(0, 0));
                                 }
                             }
                             else if (Convert.ToString(l.Content) == "Controls")
@@ -578,7 +578,7 @@ namespace _3dVectorDrawer
                                 mwi = thisInfo3;
                                 if (this.thisItem6 != null)
                                 {
-                                    lStub = l.PointToScreen(new System.Windows.Point(0, 0));
+                                    labelOrigin = l.PointToScreen(new System.Windows.Point(0, 0));
                                 }
                             }
 
@@ -604,12 +604,12 @@ namespace _3dVectorDrawer
                             var tempX = this.WindowState == WindowState.Maximized ? 0 : this.Left;
                             var tempY = this.WindowState == WindowState.Maximized ? 0 : this.Top;
 
-                            var tempPixelStub = this.WindowState == WindowState.Maximized ? 0 : 10;
+                            var borderOffset = this.WindowState == WindowState.Maximized ? 0 : 10;
 
                             // The dock and window tests run only once the cursor has left the 30
                             // px band from 40 to 10 px left of the caption, which keeps a plain
                             // click on the caption from moving the preview.
-                            if (previewX > lStub.X - 10 || previewX < lStub.X - 40)
+                            if (previewX > labelOrigin.X - 10 || previewX < labelOrigin.X - 40)
                             {
                                 if (this.thisSplitRight != null)
                                 {
@@ -621,14 +621,14 @@ namespace _3dVectorDrawer
 
                                     // Position of the grid that holds the docks, relative to this
                                     // window.
-                                    var gStub = g.TransformToAncestor((Visual)this).Transform(new Point(0, 0));
+                                    var gridOrigin = g.TransformToAncestor((Visual)this).Transform(new Point(0, 0));
 
                                     // The right dock begins after the left and middle columns; the
                                     // left dock begins at the grid origin.
-                                    double rightDockX1 = tempX + gStub.X + colWidth1 + this.colDef0Main.ActualWidth;
-                                    double rightDockY1 = tempY + gStub.Y;
-                                    double rightDockX2 = tempX + gStub.X;
-                                    double rightDockY2 = tempY + gStub.Y;
+                                    double rightDockX1 = tempX + gridOrigin.X + colWidth1 + this.colDef0Main.ActualWidth;
+                                    double rightDockY1 = tempY + gridOrigin.Y;
+                                    double rightDockX2 = tempX + gridOrigin.X;
+                                    double rightDockY2 = tempY + gridOrigin.Y;
 
                                     var sriFontHeight = Convert.ToInt16(System.Windows.Forms.SystemInformation.ToolWindowCaptionHeight);
 
@@ -671,16 +671,16 @@ namespace _3dVectorDrawer
                                         // Vertical offset skips the menu and a tool-window
                                         // caption; the 10 px margin is left out when maximized,
                                         // because a maximized window has no border at its origin.
-                                        this.thisP.Left = tempX + gStub.X + tempPixelStub + colWidth1 + this.colDef0Main.ActualWidth;
-                                        this.thisP.Top = menuHeight + sriFontHeight + tempY + tempPixelStub;
+                                        this.thisP.Left = tempX + gridOrigin.X + borderOffset + colWidth1 + this.colDef0Main.ActualWidth;
+                                        this.thisP.Top = menuHeight + sriFontHeight + tempY + borderOffset;
 
                                         // The preview is only resized and the state switched when
                                         // its width does not already match the column, which
                                         // avoids resizing on every move.
                                         if (this.thisP.ActualWidth != colWidth2)
                                         {
-                                            this.thisP.Left = tempX + tempPixelStub + gStub.X + colWidth1 + this.colDef0Main.ActualWidth;
-                                            this.thisP.Top = sriFontHeight + menuHeight + tempY + tempPixelStub;
+                                            this.thisP.Left = tempX + borderOffset + gridOrigin.X + colWidth1 + this.colDef0Main.ActualWidth;
+                                            this.thisP.Top = sriFontHeight + menuHeight + tempY + borderOffset;
 
                                             thisP.Resize(colWidth2, g.ActualHeight);
 
@@ -693,13 +693,13 @@ namespace _3dVectorDrawer
                                     }
                                     else if (previewX > rightDockX2 && previewX < rightDockX2 + colWidth0 && previewY > rightDockY2 && previewY < rightDockY2 + this.grid_main.ActualHeight)
                                     {
-                                        this.thisP.Left = tempX + gStub.X + tempPixelStub;
-                                        this.thisP.Top = menuHeight + sriFontHeight + tempY + tempPixelStub;
+                                        this.thisP.Left = tempX + gridOrigin.X + borderOffset;
+                                        this.thisP.Top = menuHeight + sriFontHeight + tempY + borderOffset;
 
                                         if (this.thisP.ActualWidth != colWidth0)
                                         {
-                                            this.thisP.Left = tempX + tempPixelStub + gStub.X;
-                                            this.thisP.Top = sriFontHeight + menuHeight + tempY + tempPixelStub;
+                                            this.thisP.Left = tempX + borderOffset + gridOrigin.X;
+                                            this.thisP.Top = sriFontHeight + menuHeight + tempY + borderOffset;
 
                                             thisP.Resize(colWidth0, g.ActualHeight);
 
