@@ -124,12 +124,7 @@ namespace _3dVectorDrawer
 					//Line Geometry
 					lGeometryText += "\"Geometry\",\r\n";
 					lGeometryText += "\"" + RandomString(5) + "-" + RandomString(4) + "-" + RandomString(4) + "-" + RandomString(8) + "\",\r\n";
-					lGeometryText += "\"" + lRecord.PosX1.ToString(CultureInfo.InvariantCulture) + ","
-						+ lRecord.PosY1.ToString(CultureInfo.InvariantCulture) + ","
-						+ lRecord.PosZ1.ToString(CultureInfo.InvariantCulture) + ","
-						+ lRecord.PosX2.ToString(CultureInfo.InvariantCulture) + ","
-						+ lRecord.PosY2.ToString(CultureInfo.InvariantCulture) + ","
-						+ lRecord.PosZ2.ToString(CultureInfo.InvariantCulture)
+					lGeometryText += "\"" + InvariantList(lRecord.PosX1, lRecord.PosY1, lRecord.PosZ1, lRecord.PosX2, lRecord.PosY2, lRecord.PosZ2)
 						+ "\",\r\n";
 				}
 				if (lMatertialText.Substring(lMatertialText.Length - 3) == ",\r\n")
@@ -395,26 +390,7 @@ namespace _3dVectorDrawer
 					// SideSelected 3 marks a triangle, written as 9 coordinates. Any other value
 					// writes 4 corners, which is 12 coordinates. The side count written just below
 					// must match, because the script picks 9 or 12 values from it.
-					pGeometryText += "\"" + (pRecord.SideSelected != 3 ? pRecord.PosX1.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosY1.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosZ1.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosX2.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosY2.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosZ2.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosX3.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosY3.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosZ3.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosX4.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosY4.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosZ4.ToString(CultureInfo.InvariantCulture) : pRecord.PosX1.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosY1.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosZ1.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosX2.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosY2.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosZ2.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosX3.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosY3.ToString(CultureInfo.InvariantCulture) + ","
-						+ pRecord.PosZ3.ToString(CultureInfo.InvariantCulture))
+					pGeometryText += "\"" + (pRecord.SideSelected != 3 ? InvariantList(pRecord.PosX1, pRecord.PosY1, pRecord.PosZ1, pRecord.PosX2, pRecord.PosY2, pRecord.PosZ2, pRecord.PosX3, pRecord.PosY3, pRecord.PosZ3, pRecord.PosX4, pRecord.PosY4, pRecord.PosZ4) : InvariantList(pRecord.PosX1, pRecord.PosY1, pRecord.PosZ1, pRecord.PosX2, pRecord.PosY2, pRecord.PosZ2, pRecord.PosX3, pRecord.PosY3, pRecord.PosZ3))
 						+ "\",\r\n";
 
 					// Written as the strings "3" or "4", since the script compares theseSides
@@ -615,9 +591,7 @@ namespace _3dVectorDrawer
 				{
 					THREEJSObject thisLight = new THREEJSObject();
 					pLightText += "\"PointLight\",\r\n";
-					pLightText += "\"" + lRecord.PosX1.ToString(CultureInfo.InvariantCulture) + ","
-						+ lRecord.PosY1.ToString(CultureInfo.InvariantCulture) + ","
-						+ lRecord.PosZ1.ToString(CultureInfo.InvariantCulture)
+					pLightText += "\"" + InvariantList(lRecord.PosX1, lRecord.PosY1, lRecord.PosZ1)
 						+ "\",\r\n";
 					// The colour is quoted here, unlike line and polygon colours, and the script
 					// turns it back into a number with parseInt.

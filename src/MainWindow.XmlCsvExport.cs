@@ -91,8 +91,7 @@ namespace _3dVectorDrawer
                         line.Attributes.Append(lineId);
                         XmlAttribute vertices = requirements.CreateAttribute("vertices");
                         // Six numbers per line, start point then end point: "x1,y1,z1,x2,y2,z2".
-                        vertices.Value = item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture);
+                        vertices.Value = InvariantList(item.PosX1, item.PosY1, item.PosZ1, item.PosX2, item.PosY2, item.PosZ2);
                         line.Attributes.Append(vertices);
                         XmlAttribute lineColor = requirements.CreateAttribute("lineColor");
                         // R(), G() and B() are written as returned, while alpha comes from the a
@@ -142,7 +141,7 @@ namespace _3dVectorDrawer
                         {
                             foreach (var th2 in th)
                             {
-                                uvmapping.Add("[" + cvi1.ToString() + "~" + ((UV)th2).u.ToString(CultureInfo.InvariantCulture) + "," + ((UV)th2).v.ToString(CultureInfo.InvariantCulture) + "]");
+                                uvmapping.Add("[" + cvi1.ToString() + "~" + InvariantList(((UV)th2).u, ((UV)th2).v) + "]");
                             }
                             // cvi1 counts faces, not UVs. It advances once per outer entry, even
                             // when that entry holds no UVs.
@@ -159,8 +158,8 @@ namespace _3dVectorDrawer
                         // A SideSelected of 3 means a three-sided polygon and writes nine numbers.
                         // Any other value writes twelve numbers for four corners.
                         vertices.Value = (item.SideSelected != 3 ? 
-                            item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," + item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture) + "," + item.PosX3.ToString(CultureInfo.InvariantCulture) + "," + item.PosY3.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ3.ToString(CultureInfo.InvariantCulture) + "," + item.PosX4.ToString(CultureInfo.InvariantCulture) + "," + item.PosY4.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ4.ToString(CultureInfo.InvariantCulture) : 
-                            item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," + item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture) + "," + item.PosX3.ToString(CultureInfo.InvariantCulture) + "," + item.PosY3.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ3.ToString(CultureInfo.InvariantCulture));
+                            InvariantList(item.PosX1, item.PosY1, item.PosZ1, item.PosX2, item.PosY2, item.PosZ2, item.PosX3, item.PosY3, item.PosZ3, item.PosX4, item.PosY4, item.PosZ4) : 
+                            InvariantList(item.PosX1, item.PosY1, item.PosZ1, item.PosX2, item.PosY2, item.PosZ2, item.PosX3, item.PosY3, item.PosZ3));
                         polygon.Attributes.Append(vertices);
                         XmlAttribute facesAttribute = requirements.CreateAttribute("faces");
                         facesAttribute.Value = string.Join(",", faces);
@@ -185,7 +184,7 @@ namespace _3dVectorDrawer
                         XmlAttribute uvApply = requirements.CreateAttribute("uvApply");
                         // Each UV pair is written as "u,v", and pairs are separated by "~", for
                         // example "0,0~1,0~1,1". Without a map the attribute is present but empty.
-                        uvApply.Value = item.MeshObj.material.map != null ? string.Join("~", item.MeshObj.material.map.UVApply.Select(lx => lx.u.ToString(CultureInfo.InvariantCulture) + "," + lx.v.ToString(CultureInfo.InvariantCulture))) : "";
+                        uvApply.Value = item.MeshObj.material.map != null ? string.Join("~", item.MeshObj.material.map.UVApply.Select(lx => InvariantList(lx.u, lx.v))) : "";
                         polygon.Attributes.Append(uvApply);
                         polys.AppendChild(polygon);
                     }
@@ -207,7 +206,7 @@ namespace _3dVectorDrawer
                         text.Attributes.Append(polygonId);
                         XmlAttribute vertices = requirements.CreateAttribute("position");
                         // A text has a single anchor point, so only the first vertex is written.
-                        vertices.Value = item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture);
+                        vertices.Value = InvariantList(item.PosX1, item.PosY1, item.PosZ1);
                         text.Attributes.Append(vertices);
                         XmlAttribute textColor = requirements.CreateAttribute("textColor");
                         textColor.Value = "R" + item.MeshObj.material.color.R().ToString() + ",G" + item.MeshObj.material.color.G().ToString() + ",B" + item.MeshObj.material.color.B().ToString() + ",A" + (item.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
@@ -244,7 +243,7 @@ namespace _3dVectorDrawer
                         lightId.Value = item.LightId.ToString();
                         light.Attributes.Append(lightId);
                         XmlAttribute position = requirements.CreateAttribute("position");
-                        position.Value = item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture);
+                        position.Value = InvariantList(item.PosX1, item.PosY1, item.PosZ1);
                         light.Attributes.Append(position);
                         XmlAttribute lightColor = requirements.CreateAttribute("lightColor");
                         lightColor.Value = "R" + item.MeshObj.material.color.R().ToString() + ",G" + item.MeshObj.material.color.G().ToString() + ",B" + item.MeshObj.material.color.B().ToString() + ",A" + (item.MeshObj.material.color.a * 255).ToString(CultureInfo.InvariantCulture);
@@ -336,12 +335,7 @@ namespace _3dVectorDrawer
                         // A line row has six vertex numbers, then colour, thickness and group.
                         // Alpha is a times 255 and is not rounded.
                         results += "\"type:line\",\"lineId:" + item.LineId.ToString() + "\"," +
-                            "\"vertices:" + item.PosX1.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosY1.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosX2.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosY2.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosZ2.ToString(CultureInfo.InvariantCulture) + "\"," +
+                            "\"vertices:" + InvariantList(item.PosX1, item.PosY1, item.PosZ1, item.PosX2, item.PosY2, item.PosZ2) + "\"," +
                             "\"lineColor:R" + item.LineObj.material.color.R().ToString() +
                             ",G" + item.LineObj.material.color.G().ToString() +
                             ",B" + item.LineObj.material.color.B().ToString() +
@@ -377,7 +371,7 @@ namespace _3dVectorDrawer
                         {
                             foreach (var th2 in th)
                             {
-                                uvmapping.Add("[" + cvi1.ToString() + "~" + ((UV)th2).u.ToString(CultureInfo.InvariantCulture) + "," + ((UV)th2).v.ToString(CultureInfo.InvariantCulture) + "]");
+                                uvmapping.Add("[" + cvi1.ToString() + "~" + InvariantList(((UV)th2).u, ((UV)th2).v) + "]");
                             }
                             cvi1++;
                         }
@@ -393,8 +387,8 @@ namespace _3dVectorDrawer
                         // Twelve vertex numbers are written unless SideSelected is 3, which writes
                         // nine.
                         results += "\"type:polygon\",\"polygonId:" + item.PolygonId.ToString() + "\",\"faceType:" + item.Face + "\",\"vertices:" +
-                            (item.SideSelected != 3 ? item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," + item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture) + "," + item.PosX3.ToString(CultureInfo.InvariantCulture) + "," + item.PosY3.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ3.ToString(CultureInfo.InvariantCulture) + "," + item.PosX4.ToString(CultureInfo.InvariantCulture) + "," + item.PosY4.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ4.ToString(CultureInfo.InvariantCulture) :
-                            item.PosX1.ToString(CultureInfo.InvariantCulture) + "," + item.PosY1.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ1.ToString(CultureInfo.InvariantCulture) + "," + item.PosX2.ToString(CultureInfo.InvariantCulture) + "," + item.PosY2.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ2.ToString(CultureInfo.InvariantCulture) + "," + item.PosX3.ToString(CultureInfo.InvariantCulture) + "," + item.PosY3.ToString(CultureInfo.InvariantCulture) + "," + item.PosZ3.ToString(CultureInfo.InvariantCulture)) +
+                            (item.SideSelected != 3 ? InvariantList(item.PosX1, item.PosY1, item.PosZ1, item.PosX2, item.PosY2, item.PosZ2, item.PosX3, item.PosY3, item.PosZ3, item.PosX4, item.PosY4, item.PosZ4) :
+                            InvariantList(item.PosX1, item.PosY1, item.PosZ1, item.PosX2, item.PosY2, item.PosZ2, item.PosX3, item.PosY3, item.PosZ3)) +
                         "\",\"faces:" + string.Join(",", faces) +
                         "\",\"uvs:" + string.Join(",", uvmapping) +
                         "\",\"faceColor:R" + item.MeshObj.material.color.R().ToString() +
@@ -418,9 +412,7 @@ namespace _3dVectorDrawer
                     foreach (TextRegistry item in thisW.TextsRegistry)
                     {
                         results += "\"type:text\",\"textId:" + item.TextId.ToString() + "\"," +
-                            "\"position:" + item.PosX1.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosY1.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosZ1.ToString(CultureInfo.InvariantCulture) + "\"," +
+                            "\"position:" + InvariantList(item.PosX1, item.PosY1, item.PosZ1) + "\"," +
                             "\"textColor:R" + item.MeshObj.material.color.R().ToString() +
                             ",G" + item.MeshObj.material.color.G().ToString() +
                             ",B" + item.MeshObj.material.color.B().ToString() +
@@ -442,9 +434,7 @@ namespace _3dVectorDrawer
                     foreach (LightRegistry item in thisW.LightsRegistry)
                     {
                         results += "\"type:light\",\"lightId:" + item.LightId.ToString() + "\"," +
-                            "\"position:" + item.PosX1.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosY1.ToString(CultureInfo.InvariantCulture) + "," +
-                            item.PosZ1.ToString(CultureInfo.InvariantCulture) + "\"," +
+                            "\"position:" + InvariantList(item.PosX1, item.PosY1, item.PosZ1) + "\"," +
                             "\"lightColor:R" + item.MeshObj.material.color.R().ToString() +
                             ",G" + item.MeshObj.material.color.G().ToString() +
                             ",B" + item.MeshObj.material.color.B().ToString() +
