@@ -674,18 +674,18 @@ namespace _3dVectorDrawer
                                         this.thisP.Left = tempX + gridOrigin.X + borderOffset + colWidth1 + this.colDef0Main.ActualWidth;
                                         this.thisP.Top = menuHeight + sriFontHeight + tempY + borderOffset;
 
-                                        // The preview is only resized and the state switched when
-                                        // its width does not already match the column, which
-                                        // avoids resizing on every move.
+                                        // The preview is only resized when its width does not
+                                        // already match the column, which avoids resizing on every
+                                        // move; the state is switched either way.
                                         if (this.thisP.ActualWidth != colWidth2)
                                         {
                                             this.thisP.Left = tempX + borderOffset + gridOrigin.X + colWidth1 + this.colDef0Main.ActualWidth;
                                             this.thisP.Top = sriFontHeight + menuHeight + tempY + borderOffset;
 
                                             thisP.Resize(colWidth2, g.ActualHeight);
-
-                                            this.thisD = MenuState.RightDocked;
                                         }
+
+                                        this.thisD = MenuState.RightDocked;
 
                                         if (!this.thisP.IsLoaded) this.thisP.Show();
 
@@ -702,9 +702,9 @@ namespace _3dVectorDrawer
                                             this.thisP.Top = sriFontHeight + menuHeight + tempY + borderOffset;
 
                                             thisP.Resize(colWidth0, g.ActualHeight);
-
-                                            this.thisD = MenuState.LeftDocked;
                                         }
+
+                                        this.thisD = MenuState.LeftDocked;
 
                                         if (!this.thisP.IsLoaded) this.thisP.Show();
 
