@@ -30,15 +30,15 @@ namespace _3dVectorDrawer
                 return;
             }
 
-            // Each axis offset is parsed only just before its own pass. If X or Y text fails to
-            // parse, the handler returns after the earlier axes have already been applied. So a
-            // bad Y value still leaves a Z and X move in place.
+            // Each axis offset is parsed again just before its own pass, but all three are
+            // checked here first, so a bad X or Y value leaves no Z move behind.
             double movezBy = 0;
 
-            // TryParse follows the current culture's number format. Text that does not parse,
-            // including an empty box, ends the whole handler here before any object is touched.
+            // TryParse follows the current culture's number format. Text that does not parse in
+            // any of the three boxes, including an empty box, ends the whole handler here before
+            // any object is touched.
             bool okz = double.TryParse(txtMoveZBy.Text, out movezBy);
-            if (!okz) { return; }
+            if (!okz || !double.TryParse(txtMoveXBy.Text, out _) || !double.TryParse(txtMoveYBy.Text, out _)) { return; }
 
             ComboBoxItem thisSelObject3D = (ComboBoxItem)Obj3DSel.SelectedItem;
             // The combo item's Tag is converted with ToInt16, so ids must fit in -32768..32767.
@@ -435,8 +435,7 @@ namespace _3dVectorDrawer
 
 
 
-            // X is parsed only after the Z pass has run. A parse failure here leaves any Z move
-            // already applied.
+            // X is parsed after the Z pass has run; it was checked before that pass.
             double movexBy = 0;
             bool okx = double.TryParse(txtMoveXBy.Text, out movexBy);
             if (!okx) { return; }
@@ -771,7 +770,7 @@ namespace _3dVectorDrawer
 
 
 
-            // Y is parsed last. If it fails to parse, the Z and X moves already made remain.
+            // Y is parsed last; it was checked before the Z pass.
             double moveyBy = 0;
             bool oky = double.TryParse(txtMoveYBy.Text, out moveyBy);
             if (!oky) { return; }
