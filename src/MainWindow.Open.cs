@@ -31,15 +31,16 @@ namespace _3dVectorDrawer
 
             Nullable<bool> result = openFileDialog.ShowDialog();
 
-            if (result == true)
+            // A malformed or incomplete file throws while it is read or rebuilt; the catch below
+            // reports it instead of letting it end the program.
+            if (result == true) try
             {
                 string filename = openFileDialog.FileName;
                 CurrentFile = filename;
                 Title = "3D Vector Drawer - " + Path.GetFileName( filename );
 
                 // The whole file is read into memory and parsed in one go. Any missing attribute
-                // or malformed number below throws out of this handler part-way through the
-                // rebuild.
+                // or malformed number below throws to the catch part-way through the rebuild.
                 string fileContents = File.ReadAllText(filename);
 
                 XmlDocument doc = new XmlDocument();
@@ -885,6 +886,15 @@ namespace _3dVectorDrawer
                 // The change counter starts from the number of loaded lines, polygons, texts and
                 // lights, as Save counts them. Objects are not counted.
                 ChangesCount = thisW.LinesRegistry.Count + thisW.PolygonsRegistry.Count + thisW.TextsRegistry.Count + thisW.LightsRegistry.Count;
+            }
+            catch (Exception ex)
+            {
+                // What was read so far stays on screen without a file name, so a Save can't write
+                // it over a file. A failure before the new world exists leaves no drawing open.
+                if (thisW == null) canvas_draw = null;
+                CurrentFile = "";
+                Title = "3D Vector Drawer";
+                System.Windows.MessageBox.Show("The file could not be opened: " + ex.Message, "Can't open file", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
 
         }
