@@ -280,7 +280,7 @@ namespace _3dVectorDrawer
             if (result == MessageBoxResult.Yes)
             {
                 var cells = LightRegistry.SelectedCells;
-                List<DataGridCellInfo> CellsList = cells.ToList();
+                List<DataGridCellInfo> CellsList = cells.Where(c => c.Item == TempLight).ToList();
 
                 // Cell positions in SelectedCells follow the grid's column order, so indexes 20 to
                 // 24 and 2 hold the colour picker, opacity, X1, Y1, Z1 and group. Adding, removing

@@ -417,7 +417,7 @@ namespace _3dVectorDrawer
             if (result == MessageBoxResult.Yes)
             {
                 //Retrieve the related cells from the LineRegistry model
-                var cells = LineRegistry.SelectedCells.ToList();
+                var cells = LineRegistry.SelectedCells.Where(cell => cell.Item == record).ToList();
 
                 //Extract the color from the Color Picker cell
                 ContentPresenter cp = cells[11].Column.GetCellContent(cells[11].Item) as ContentPresenter;

@@ -267,7 +267,7 @@ namespace _3dVectorDrawer
             if (result == MessageBoxResult.Yes)
             {
                 // retrieve the DataGrid cells and pull values from there.
-                var cellInfo2 = LineRegistry.SelectedCells.ToList();
+                var cellInfo2 = LineRegistry.SelectedCells.Where(c => c.Item == lineReg).ToList();
                 var product = cellInfo2[11].Column.GetCellContent(cellInfo2[11].Item) as System.Windows.Controls.ContentPresenter;
                 UserControls.ColorPicker3DVD colorCell = System.Windows.Media.VisualTreeHelper.GetChild(product, 0) as UserControls.ColorPicker3DVD;
                 var cCol = colorCell.getColorRGB();

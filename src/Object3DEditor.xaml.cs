@@ -541,14 +541,12 @@ namespace _3dVectorDrawer
             MessageBoxResult result = System.Windows.MessageBox.Show("Are you sure you want to Update Object 3D Id " + obj3d.Object3DId + " ?", "Update Confirmation", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
 
             MainWindow thisMainWindow = this.thisMainWindow;
-            // The index is captured before the grid is rebuilt, so the same row can be scrolled
-            // back into view afterwards.
-            int currentIndex = Object3DRegistryGrid.SelectedIndex;
 
             if (result == System.Windows.MessageBoxResult.Yes)
             {
-                // need to get the cell content in order to find the listbox and then to display the selected item in the combobox
-                List<DataGridCellInfo> cellInfo = Object3DRegistryGrid.SelectedCells.ToList();
+                // need to get the cell content in order to find the listbox and then to display the selected item in the combobox;
+                // only the cells of this object's row count, when other rows are selected too
+                List<DataGridCellInfo> cellInfo = Object3DRegistryGrid.SelectedCells.Where(c => c.Item == obj3d).ToList();
 
                 var cont = cellInfo[9].Column.GetCellContent(cellInfo[9].Item);
 
@@ -581,9 +579,9 @@ namespace _3dVectorDrawer
                 RefreshGroupIds_Click(new object(), new RoutedEventArgs());
                 RefreshGrid_Click(new object(), new RoutedEventArgs());
 
-                // currentIndex must still be a valid row after the rebuild. The object count does
-                // not change in this method, so it stays in range.
-                Object3DRegistryGrid.ScrollIntoView(Object3DRegistryGrid.Items[currentIndex]);
+                // The rebuilt grid still holds the same object, so its row is scrolled back into
+                // view.
+                Object3DRegistryGrid.ScrollIntoView(obj3d);
             }
         }
         

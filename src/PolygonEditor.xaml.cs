@@ -295,7 +295,7 @@ namespace _3dVectorDrawer
                     if (CurrentTextureId > 0)
                     {
                         var thisTexture = mainWnd.thisW.TextureRegistry.Find(xl => xl.TextureId == CurrentTextureId);
-                        List<DataGridCellInfo> selectedCells = PolygonRegistry.SelectedCells.ToList();
+                        List<DataGridCellInfo> selectedCells = PolygonRegistry.SelectedCells.Where(c => c.Item == thisP).ToList();
                         if (selectedCells.Count > 0)
                         {
                             // Cell 19 is the Sides template column. Its ComboBox is the first
@@ -327,7 +327,7 @@ namespace _3dVectorDrawer
                 ComboBox cbx = (ComboBox)sender;
                 var thisP = PolygonRegistry.CurrentItem as PolygonRegistry;
                 PolygonRegistry.SidesClass sideItem = ((PolygonRegistry.SidesClass)cbx.SelectedItem);
-                List<DataGridCellInfo> selectedCells = PolygonRegistry.SelectedCells.ToList();
+                List<DataGridCellInfo> selectedCells = PolygonRegistry.SelectedCells.Where(c => c.Item == thisP).ToList();
                 if (selectedCells.Count > 0)
                 {
                     if (sideItem != null)
@@ -367,7 +367,7 @@ namespace _3dVectorDrawer
                     var configWnd = new UVConfigurator();
                     configWnd.imgSrc = curItem.Prospect.ImageSource;
                     configWnd.thisT = curItem.Prospect;
-                    List<DataGridCellInfo> selectedCells = PolygonRegistry.SelectedCells.ToList();
+                    List<DataGridCellInfo> selectedCells = PolygonRegistry.SelectedCells.Where(c => c.Item == curItem).ToList();
                     if (selectedCells.Count > 0)
                     {
                         ContentPresenter cell = selectedCells[25].Column.GetCellContent(selectedCells[25].Item) as ContentPresenter;
@@ -501,7 +501,7 @@ namespace _3dVectorDrawer
             if (result == MessageBoxResult.Yes)
             {
                 #region "Access all cells"
-                List<DataGridCellInfo> selectedCells = PolygonRegistry.SelectedCells.ToList();
+                List<DataGridCellInfo> selectedCells = PolygonRegistry.SelectedCells.Where(c => c.Item == curItem).ToList();
                 ContentPresenter cell = selectedCells[22].Column.GetCellContent(selectedCells[22].Item) as ContentPresenter;
                 ColorPicker3DVD clrPicker = VisualTreeHelper.GetChild(cell, 0) as ColorPicker3DVD;
                 // getColorRGB returns r, g, b, a in that order. The grid colour is stored fully

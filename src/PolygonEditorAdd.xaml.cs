@@ -290,7 +290,7 @@ namespace _3dVectorDrawer
                     if (CurrentTextureId > 0)
                     {
                         var foundTexture = main.thisW.TextureRegistry.Find(xl => xl.TextureId == CurrentTextureId);
-                        var lstAddCell = PolygonRegistry.SelectedCells.ToList();
+                        var lstAddCell = PolygonRegistry.SelectedCells.Where(c => c.Item == thisP).ToList();
 
                         if (lstAddCell.Count > 0)
                         {
@@ -327,7 +327,7 @@ namespace _3dVectorDrawer
                 var checkSides = sender as ComboBox;
                 var thisP = PolygonRegistry.CurrentItem as PolygonRegistry;
                 var currentPolygonValue = (PolygonRegistry.SidesClass)checkSides.SelectedItem;
-                List<DataGridCellInfo> lstCell = PolygonRegistry.SelectedCells.ToList();
+                List<DataGridCellInfo> lstCell = PolygonRegistry.SelectedCells.Where(c => c.Item == thisP).ToList();
 
                 if (lstCell.Count > 0)
                 {
@@ -376,7 +376,7 @@ namespace _3dVectorDrawer
                     cfg.imgSrc = thisP.Prospect.ImageSource;
                     cfg.thisT = thisP.Prospect;
 
-                    List<DataGridCellInfo> lstCell = PolygonRegistry.SelectedCells.ToList();
+                    List<DataGridCellInfo> lstCell = PolygonRegistry.SelectedCells.Where(c => c.Item == thisP).ToList();
 
                     if (lstCell.Count > 0)
                     {
@@ -526,7 +526,7 @@ namespace _3dVectorDrawer
 
             if (result == MessageBoxResult.Yes)
             {
-                var lstCell = PolygonRegistry.SelectedCells.ToList();
+                var lstCell = PolygonRegistry.SelectedCells.Where(c => c.Item == thisP).ToList();
 
                 // Cell 22 holds the colour picker. Its fourth component is stored as the material
                 // alpha, while the grid colour below is forced opaque (255).

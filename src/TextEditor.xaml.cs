@@ -289,7 +289,7 @@ namespace _3dVectorDrawer
             if (res == MessageBoxResult.Yes)
             {
                 // update grid row
-                List<DataGridCellInfo> selectedcells = System.Linq.Enumerable.ToList(TextRegistry.SelectedCells);
+                List<DataGridCellInfo> selectedcells = TextRegistry.SelectedCells.Where(c => c.Item == currT).ToList();
 
                 //Color
                 ContentPresenter myColorPicker = selectedcells[22].Column.GetCellContent(selectedcells[22].Item) as ContentPresenter;

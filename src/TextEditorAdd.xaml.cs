@@ -280,7 +280,7 @@ namespace _3dVectorDrawer
 
             if (result == MessageBoxResult.Yes)
             {
-                List<DataGridCellInfo> cells = TextRegistry.SelectedCells.ToList();
+                List<DataGridCellInfo> cells = TextRegistry.SelectedCells.Where(c => c.Item == tr).ToList();
 
                 //Get the color picker control from column 22
                 var factoryControl22 = cells[22].Column.GetCellContent(cells[22].Item) as ContentPresenter;

@@ -254,7 +254,7 @@ namespace _3dVectorDrawer
                 // Index 5 of the selected cells is read as the image source column. This relies on
                 // full-row selection with cells in column order, and on that cell being a
                 // TextBlock that is not in edit mode.
-                List<DataGridCellInfo> thisList = TextureRegistry.SelectedCells.ToList();
+                List<DataGridCellInfo> thisList = TextureRegistry.SelectedCells.Where(c => c.Item == thisT).ToList();
                 string imgSrc = ((thisList[5].Column.GetCellContent(thisList[5].Item)) as TextBlock).Text;
                 if (imgSrc.Trim() == "")
                 {
