@@ -955,6 +955,14 @@ namespace _3dVectorDrawer
                 MessageBoxResult result1 = System.Windows.MessageBox.Show("Please select one Object 3D Id in order to clone", "Clone Object 3D Error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                 return;
             }
+
+            // The three move boxes are checked before anything is cloned, so a box that is not a
+            // number leaves no unregistered clones behind.
+            if (!double.TryParse(this.txtMoveZBy.Text, out _) || !double.TryParse(this.txtMoveXBy.Text, out _) || !double.TryParse(this.txtMoveYBy.Text, out _))
+            {
+                System.Windows.MessageBox.Show("Please enter a number in each move box in order to clone", "Clone Object 3D Error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                return;
+            }
             
             MainWindow thisMainWindow = this.thisMainWindow;
            #region Clone Elements
@@ -1590,9 +1598,8 @@ namespace _3dVectorDrawer
 
             double dXAmount = 0;
 
-            // The Z box is parsed first. If it is not a number, the method returns here, before
-            // any move is applied and before the new object is registered or the lists are
-            // refreshed.
+            // The Z box is parsed first. All three boxes were checked before cloning, so these
+            // returns are not reached.
             if (!double.TryParse(this.txtMoveZBy.Text, out dXAmount))
             {
                 return;
@@ -1855,8 +1862,6 @@ namespace _3dVectorDrawer
             // up.
             dXAmount = 0;
 
-            // A non-numeric X box returns after the Z move has been applied, before the object is
-            // registered.
             if (!double.TryParse(this.txtMoveXBy.Text, out dXAmount))
             {
                 return;
@@ -2108,8 +2113,6 @@ namespace _3dVectorDrawer
             // directly.
             dXAmount = 0;
 
-            // A non-numeric Y box returns after the Z and X moves have been applied, before the
-            // object is registered.
             if (!double.TryParse(this.txtMoveYBy.Text, out dXAmount))
             {
                 return;
